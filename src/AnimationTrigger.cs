@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class AnimationTrigger : MonoBehaviour
+{
+    public bool animBool;
+}

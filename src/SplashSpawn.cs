@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class SplashSpawn : MonoBehaviour
+{
+    public Transform splashPrefab;
+
+    public void SpawnIt()
+    {
+        // The instance is destroyed after one second.
+        GameObject splashyBoy = Instantiate(splashPrefab, transform.position, Quaternion.Euler(Vector3.zero)).gameObject;
+        Destroy(splashyBoy, 1);
+    }
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+using UnityEngine.Assertions;
+
+public class StanceChange : MonoBehaviour
+{
+    private ActivityHandler activityHandler;
+    public Animator ponyAnimator;
+
+    private void Awake()
+    {
+        activityHandler = GetComponent<ActivityHandler>();
+    }
+
+    /// <summary>
+    /// The animator's "Is Sitting" bool, not the activity list, decides which way the toggle goes.
+    /// </summary>
+    public void ToggleSit()
+    {
+        Activity ac = new Activity();
+        ac.activity = Activity.activities.sitting;
+
+        if (ponyAnimator.GetBool("Is Sitting") == false)
+        {
+            activityHandler.ToggleActivity(ac, true);
+        }
+        else
+        {
+            // Standing up also ends reading, because reading is tied to sitting.
+            activityHandler.ToggleActivity(ac, false);
+
+            Activity rial = new Activity();
+            rial.activity = Activity.activities.reading;
+            activityHandler.ToggleActivity(rial, false);
+        }
+    }
+}
