@@ -179,7 +179,7 @@ public class Appearance : MonoBehaviour
             // Only characters that are not NonPlayer push their highlight to the General Manager.
             case "Primary Highlight":
                 primaryHighlight = newColor;
-                if (identity.playerStatus != Identity.playerStatuses.NonPlayer)
+                if (identity.playerStatus != Identity.PlayerStatuses.NPC)
                     ConfirmHighlight();
                 break;
             case "Secondary Highlight":
@@ -357,7 +357,7 @@ public class Appearance : MonoBehaviour
         UpdateModel(tailID, "Tail");
         UpdateModel(lashesID, "Lashes");
         UpdateModel(voiceID, "Voice");
-        if (identity.playerStatus != Identity.playerStatuses.NonPlayer)
+        if (identity.playerStatus != Identity.PlayerStatuses.NPC)
             ConfirmHighlight();
         // The reflection gets the saved values copied over and rebuilds itself, so it already
         // matches once UpdateModel has passed edits along.

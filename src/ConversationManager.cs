@@ -320,7 +320,7 @@ public class ConversationManager : MonoBehaviour
         }
 
         // Does the player have choice-skipping enabled?
-        if (speaker.identity.playerStatus != DialogueHandler.PlayerType.Me && skipPlayerLines)
+        if (speaker.identity.playerStatus != Identity.PlayerStatuses.NPC && skipPlayerLines)
         {
             ContinueConversation(conversation);
         }

@@ -260,7 +260,7 @@ public class DialogueHandler : MonoBehaviour
 
         // Names are hidden from the player until the relationship is past Stranger. The player's
         // own name is always shown.
-        if (player || relationshipManager.GetRelationshipWithPlayer(identity.UID).relationshipTier != RelationshipManager.relationStatuses.Stranger)
+        if (player || relationshipManager.GetRelationshipWithPlayer(identity.UID).relationshipTier != Relation.relationshipTiers.Stranger)
         {
             dialogueBubble.nameText.gameObject.SetActive(true);
         }
@@ -338,7 +338,7 @@ public class DialogueHandler : MonoBehaviour
             eyeTrack.TrackNewObject(chatPartner.transform);
             chatPartner.eyeTrack.TrackNewObject(this.transform);
 
-            if (identity.playerStatus == Identity.PlayerStatuses.None)
+            if (identity.playerStatus == Identity.PlayerStatuses.NPC)
             {
                 GetComponent<Movement>().FaceTarget(chatPartner.transform);
             }
@@ -359,13 +359,13 @@ public class DialogueHandler : MonoBehaviour
 
             // Whichever side is the player gets movement back and the show-and-tell image removed,
             // using the partner's name as the key for MoveController.
-            if (identity.playerStatus != Identity.PlayerStatuses.None)
+            if (identity.playerStatus != Identity.PlayerStatuses.NPC)
             {
                 GetComponent<MoveController>().Toggle(true, chatPartner.name);
                 conversationManager.AbortShowAndTell();
                 chatPartner.promptRevealer.ToggleMute(false);
             }
-            else if (chatPartner.identity.playerStatus != Identity.PlayerStatuses.None)
+            else if (chatPartner.identity.playerStatus != Identity.PlayerStatuses.NPC)
             {
                 chatPartner.GetComponent<MoveController>().Toggle(true, name);
                 conversationManager.AbortShowAndTell();
@@ -675,7 +675,7 @@ public class DialogueHandler : MonoBehaviour
                     pauseTypeLine = true;
                     // Strangers are addressed by a random name from smallTalk.universalNames. A
                     // new pick is made for each tag, so two name tags in one line can differ.
-                    if (relationshipManager.GetRelationship(identity, lastChatPartner.identity).relationshipTier != RelationshipManager.relationStatuses.Stranger)
+                    if (relationshipManager.GetRelationship(identity, lastChatPartner.identity).relationshipTier != Relation.relationshipTiers.Stranger)
                     {
                         co2 = StartCoroutine(InsertLine(lastChatPartner.identity.characterName));
                     }
@@ -694,7 +694,7 @@ public class DialogueHandler : MonoBehaviour
                 if (lastChatPartner != null)
                 {
                     pauseTypeLine = true;
-                    if (relationshipManager.GetRelationship(identity, lastChatPartner.identity).relationshipTier != RelationshipManager.relationStatuses.Stranger)
+                    if (relationshipManager.GetRelationship(identity, lastChatPartner.identity).relationshipTier != Relation.relationshipTiers.Stranger)
                     {
                         if (!string.IsNullOrEmpty(lastChatPartner.identity.lastName))
                         {
@@ -716,7 +716,7 @@ public class DialogueHandler : MonoBehaviour
                 if (lastChatPartner != null)
                 {
                     pauseTypeLine = true;
-                    if (relationshipManager.GetRelationship(identity, lastChatPartner.identity).relationshipTier != RelationshipManager.relationStatuses.Stranger)
+                    if (relationshipManager.GetRelationship(identity, lastChatPartner.identity).relationshipTier != Relation.relationshipTiers.Stranger)
                     {
                         if (!string.IsNullOrEmpty(lastChatPartner.identity.lastName))
                         {
@@ -1008,7 +1008,7 @@ public class DialogueHandler : MonoBehaviour
                     print(c.value);
                     break;
                 case DialogueCommand.methods.lockControls:
-                    if (lastChatPartner.identity.playerStatus != Identity.PlayerStatuses.None)
+                    if (lastChatPartner.identity.playerStatus != Identity.PlayerStatuses.NPC)
                     {
                         if (c.value == "True" || c.value == "")
                         {
@@ -1022,7 +1022,7 @@ public class DialogueHandler : MonoBehaviour
                     break;
                 case DialogueCommand.methods.showAndTell:
 
-                    if (lastChatPartner.identity.playerStatus != Identity.PlayerStatuses.None)
+                    if (lastChatPartner.identity.playerStatus != Identity.PlayerStatuses.NPC)
                     {
                         Image show = GameObject.Find("/UI/Disabled on Pause/Show and Tell/Show and Tell Item").GetComponent<Image>();
 

@@ -80,7 +80,7 @@ public class InteractTrigger : MonoBehaviour
 
         // Send trigger info to the character interact script so it can track this interaction target, but only if the icon is going to be rendered
         InteractController charInteractScript = null;
-        if (charIDScript.playerStatus != Identity.PLAYERSTATUS.NPC)
+        if (charIDScript.playerStatus != Identity.PlayerStatuses.NPC)
         {
             charInteractScript = character.GetComponent<InteractController>();
             charInteractScript.targetTrigger = this;
@@ -88,14 +88,14 @@ public class InteractTrigger : MonoBehaviour
 
         if (enable)
         {
-            if (charIDScript.playerStatus != Identity.PLAYERSTATUS.NPC)
+            if (charIDScript.playerStatus != Identity.PlayerStatuses.NPC)
             {
                 ToggleIcon(true);
             }
         }
         else
         {
-            if (charIDScript.playerStatus != Identity.PLAYERSTATUS.NPC)
+            if (charIDScript.playerStatus != Identity.PlayerStatuses.NPC)
             {
                 charInteractScript.targetTrigger = null;
                 ToggleIcon(false);
@@ -160,7 +160,7 @@ public class InteractTrigger : MonoBehaviour
 
             QFlagManager.TriggerFlag(gameObject, character);
 
-            if (charIDScript.playerStatus != Identity.PLAYERSTATUS.NPC)
+            if (charIDScript.playerStatus != Identity.PlayerStatuses.NPC)
             {
                 if (willLockCamera)
                 {
@@ -190,7 +190,7 @@ public class InteractTrigger : MonoBehaviour
         {
             positioningChar = false;
 
-            if (charIDScript.playerStatus != Identity.PLAYERSTATUS.NPC)
+            if (charIDScript.playerStatus != Identity.PlayerStatuses.NPC)
             {
                 if (willLockCamera)
                 {

@@ -77,9 +77,8 @@ public class RelationshipManager : MonoBehaviour
         foreach (GameObject character in characters)
         {
             Identity thisChar = character.GetComponent<Identity>();
-            // Returns A's relation to the first non-player character found with one, not to the
-            // player.
-            if (thisChar.playerStatus != DialogueHandler.PlayerType.Me)
+            // Returns A's relation to the first player character found with one.
+            if (thisChar.playerStatus != Identity.PlayerStatuses.NPC)
             {
                 foreach (Relation relation in listOfRelations[charA])
                 {

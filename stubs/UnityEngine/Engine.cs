@@ -56,7 +56,7 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
-            if (c is MonoBehaviour mb) behaviours.Add(mb);
+            if (c is MonoBehaviour mb) { behaviours.Add(mb); if (c.GetType().Assembly != standIn) InitSerialized(c, 0); }
             if (deferDepth > 0) { deferred.Add(c); return; }
             if (c.gameObject.activeInHierarchy) Awaken(c);
         }
@@ -95,6 +95,28 @@ namespace UnityEngine
         {
             if (!(b is MonoBehaviour mb) || !mb.gameObject.activeInHierarchy || deferDepth > 0 && !mb.awoken) return;
             if (value) Awaken(mb); else Disable(mb, false);
+        }
+
+        /// <summary>Fills the null serialized fields as Unity's serializer does: "" for strings, empty arrays
+        /// and lists, and a new instance of each serializable class (UnityEvents included).</summary>
+        static void InitSerialized(object obj, int depth)
+        {
+            for (Type t = obj.GetType(); t != null && t.Assembly != standIn && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!Serialized(f) || f.GetValue(obj) != null) continue;
+                    Type ft = f.FieldType;
+                    object v = null;
+                    if (ft == typeof(string)) v = "";
+                    else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+                    else if (depth < 7 && ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && ft.IsSerializable && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        v = Activator.CreateInstance(ft);
+                        InitSerialized(v, depth + 1);
+                    }
+                    if (v != null) f.SetValue(obj, v);
+                }
         }
 
         // ----- messages -----
@@ -268,6 +290,8 @@ namespace UnityEngine
             deferDepth = 0; fixedAccumulator = 0;
             Time.Reset();
             SceneManagement.SceneManager.Reset();
+            Application.ResetQuit();
+            InputSystem.InputSystem.Reset();
         }
 
         // ----- Instantiate -----

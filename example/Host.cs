@@ -1,0 +1,198 @@
+// The host: does Unity's part for the game's scripts. It registers the scenes built in Scenes*.cs,
+// runs frames, takes the typed commands and prints what a player would see.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class Host
+{
+    readonly TextWriter output;
+    readonly Dictionary<TMP_Text, string> changedTexts = new Dictionary<TMP_Text, string>();
+    readonly List<(GameObject go, bool before)> changedPanels = new List<(GameObject, bool)>();
+    Dictionary<string, DateTime> savedFiles = new Dictionary<string, DateTime>();
+    public bool Quit => Application.quitRequested;
+
+    public Host(TextWriter output) { this.output = output; }
+
+    static Host current;
+    static Host()
+    {
+        Debug.logHandler = (type, text) => current?.output.WriteLine(type == LogType.Log ? "[log] " + text : $"[{type.ToString().ToLower()}] {text}");
+        TMP_Text.TextChanged += (t, s) => { if (current != null) current.changedTexts[t] = s; };
+        Engine.ActiveChanged += (go, active) => { if (go.transform is RectTransform && current != null && !current.changedPanels.Exists(p => p.go == go)) current.changedPanels.Add((go, !active)); };
+        SceneManager.SceneStarted += s => current?.output.WriteLine($"== scene: {s.name} ==");
+    }
+
+    static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+
+    /// <summary>Registers the scenes and loads the first, as the player does when the game starts.</summary>
+    public void Start(string firstScene = null)
+    {
+        Engine.Reset();
+        current = this;
+        Scenes.Register();
+        savedFiles = SaveFiles();
+        SceneManager.LoadNow(firstScene ?? Scenes.First);
+        Engine.Frame();
+        Report();
+    }
+
+    public void Execute(string line)
+    {
+        string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length == 0) return;
+        try { Run(w[0].ToLowerInvariant(), w.Skip(1).ToArray()); }
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+        {
+            output.WriteLine($"? {e.Message} (type 'help')");
+        }
+        Report();
+    }
+
+    void Run(string cmd, string[] a)
+    {
+        switch (cmd)
+        {
+            case "help":
+                output.WriteLine("press ACTION|<Device>/control   tap an action (or a control)\n" +
+                                 "hold ACTION SECONDS             hold it down\n" +
+                                 "move X Y SECONDS                hold the Move action at (X,Y)\n" +
+                                 "aim X Y                         point the stick/mouse for the reply wheel\n" +
+                                 "wait SECONDS                    let time pass\n" +
+                                 "click PATH                      click a Button or Toggle\n" +
+                                 "set PATH VALUE                  set a Slider, InputField or Dropdown\n" +
+                                 "show PATH                       an object's state, position and texts\n" +
+                                 "scene NAME                      load a scene\n" +
+                                 "quit                            leave");
+                break;
+            case "press": Input(a[0], 0.1f); break;
+            case "hold": Input(a[0], Float(a[1])); break;
+            case "move":
+                InputHost.Move(new Vector2(Float(a[0]), Float(a[1])));
+                Engine.Run(a.Length > 2 ? Float(a[2]) : 0.5f);
+                InputHost.Move(Vector2.zero);
+                Engine.Frame();
+                break;
+            case "aim": InputHost.Aim(new Vector2(Float(a[0]), Float(a[1]))); Engine.Frame(); break;
+            case "wait": Engine.Run(Float(a[0])); break;
+            case "click": Click(Path(a)); break;
+            case "set": Set(Path(a.Take(a.Length - 1).ToArray()), a[^1]); break;
+            case "show": Show(Path(a)); break;
+            case "scene": SceneManager.LoadScene(string.Join(" ", a)); Engine.Frame(); break;
+            case "quit": Application.Quit(); break;
+            default: output.WriteLine($"? unknown command '{cmd}' (type 'help')"); break;
+        }
+    }
+
+    static float Float(string s) => float.Parse(s, Inv);
+
+    void Input(string what, float seconds)
+    {
+        if (!InputHost.Press(what)) { output.WriteLine($"? no action or control '{what}'"); return; }
+        Engine.Run(seconds);
+        InputHost.Release(what);
+        Engine.Frame();
+    }
+
+    /// <summary>Finds an object, active or not, by its path from a root ("UI/Pause Menu") or by its name.</summary>
+    public static GameObject Find(string path)
+    {
+        path = path.Trim('/', '"');
+        var all = Engine.AllObjects().ToList();
+        return all.FirstOrDefault(g => PathOf(g) == path) ?? all.FirstOrDefault(g => PathOf(g).EndsWith("/" + path)) ?? all.FirstOrDefault(g => g.name == path);
+    }
+
+    static GameObject Path(string[] words)
+    {
+        string p = string.Join(" ", words);
+        return Find(p) ?? throw new ArgumentException($"no object '{p}'");
+    }
+
+    public static string PathOf(GameObject g)
+    {
+        string p = g.name;
+        for (var t = g.transform.parent; t != null; t = t.parent) p = t.name + "/" + p;
+        return p;
+    }
+
+    void Click(GameObject go)
+    {
+        if (go.GetComponent<Toggle>() is Toggle t) t.isOn = !t.isOn;
+        else if (go.GetComponent<Button>() is Button b) b.onClick.Invoke();
+        else throw new ArgumentException($"'{go.name}' is no Button or Toggle");
+        Engine.Frame();
+    }
+
+    void Set(GameObject go, string value)
+    {
+        if (go.GetComponent<Slider>() is Slider s) s.value = Float(value);
+        else if (go.GetComponent<TMP_InputField>() is TMP_InputField f)
+        {
+            f.text = value.Replace('_', ' ');
+            f.onEndEdit.Invoke(f.text);
+            f.onSubmit.Invoke(f.text);
+        }
+        else if (go.GetComponent<TMP_Dropdown>() is TMP_Dropdown d)
+        {
+            int i = d.options.FindIndex(o => o.text == value.Replace('_', ' '));
+            d.value = i >= 0 ? i : int.Parse(value, Inv);
+        }
+        else throw new ArgumentException($"'{go.name}' is no Slider, InputField or Dropdown");
+        Engine.Frame();
+    }
+
+    void Show(GameObject go)
+    {
+        var p = go.transform.position;
+        output.WriteLine($"{PathOf(go)}: {(go.activeInHierarchy ? "active" : go.activeSelf ? "active, parent hidden" : "hidden")} at ({p.x.ToString("F2", Inv)}, {p.y.ToString("F2", Inv)})" +
+                         $" rotation {go.transform.eulerAngles.z.ToString("F1", Inv)} scale {go.transform.localScale.x.ToString("F2", Inv)}");
+        foreach (var c in go.GetComponents<Component>())
+        {
+            switch (c)
+            {
+                case SpriteRenderer r: output.WriteLine($"  sprite {r.sprite?.name ?? "none"} colour {r.color} order {r.sortingOrder}"); break;
+                case Image i: output.WriteLine($"  image {(i.enabled ? "on" : "off")} {i.sprite?.name ?? ""} colour {i.color}"); break;
+                case Slider s: output.WriteLine($"  slider {s.value.ToString("F2", Inv)}"); break;
+                case Toggle t: output.WriteLine($"  toggle {(t.isOn ? "on" : "off")}"); break;
+                case Animator an: output.WriteLine($"  animator {an.currentState} " + string.Join(" ", an.parameters.Select(x => $"{x.name}={Param(an, x)}"))); break;
+                case AudioSource au: output.WriteLine($"  audio {au.clip?.name ?? "no clip"} volume {au.volume.ToString("F2", Inv)} {(au.isPlaying ? "playing" : "stopped")}"); break;
+            }
+        }
+        foreach (var t in go.GetComponentsInChildren<TMP_Text>(true))
+            output.WriteLine($"  text {PathOf(t.gameObject)}: \"{t.text}\"");
+    }
+
+    static string Param(Animator an, AnimatorControllerParameter p) =>
+        p.type == AnimatorControllerParameterType.Float ? an.GetFloat(p.name).ToString("F2", Inv) : p.type == AnimatorControllerParameterType.Int ? an.GetInteger(p.name).ToString() : an.GetBool(p.name).ToString();
+
+    /// <summary>Prints what changed on screen and on disk since the last command.</summary>
+    void Report()
+    {
+        foreach (var (go, before) in changedPanels)
+            if (go && go.activeSelf != before) output.WriteLine($"{(go.activeSelf ? "shown" : "hidden")}: {PathOf(go)}");
+        changedPanels.Clear();
+        foreach (var kv in changedTexts)
+            if (kv.Key && kv.Key.gameObject.activeInHierarchy && !string.IsNullOrEmpty(kv.Value))
+                output.WriteLine($"\"{PathOf(kv.Key.gameObject)}\": {kv.Value}");
+        changedTexts.Clear();
+        var now = SaveFiles();
+        foreach (var kv in now)
+            if (!savedFiles.TryGetValue(kv.Key, out var t) || t != kv.Value) output.WriteLine($"saved: {kv.Key}");
+        foreach (var k in savedFiles.Keys.Except(now.Keys)) output.WriteLine($"deleted: {k}");
+        savedFiles = now;
+    }
+
+    static Dictionary<string, DateTime> SaveFiles()
+    {
+        string root = Application.persistentDataPath;
+        return Directory.EnumerateFiles(root, "*.pon", SearchOption.AllDirectories)
+            .ToDictionary(f => System.IO.Path.GetRelativePath(root, f), File.GetLastWriteTimeUtc);
+    }
+}
