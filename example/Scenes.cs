@@ -16,13 +16,18 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    public const string First = "Main";
+    public static string First = "Main";
     public const string Realm = "Default Realm";
 
+    /// <summary>The build list, in build-index order.</summary>
     public static void Register()
     {
+        RegisterLoader();
         SceneManager.Register("Main", MainScene);
+        RegisterHalloween();
     }
+    static partial void RegisterLoader();
+    static partial void RegisterHalloween();
 
     // ----- the main scene -----
     static void MainScene()
@@ -70,6 +75,7 @@ public static partial class Scenes
             s.charactersAlreadyInScene = new List<Transform> { player.transform, npc.transform };
         });
 
+        MainSaves(player, npc, ui.transform);
         MainDialogue(player, npc);
         MainQuests(player, npc);
         MainMovement(player, npc);
@@ -80,6 +86,7 @@ public static partial class Scenes
     }
 
     // Each job's part of the main scene (Scenes.<Job>.cs).
+    static partial void MainSaves(GameObject player, GameObject npc, Transform ui);
     static partial void MainDialogue(GameObject player, GameObject npc);
     static partial void MainQuests(GameObject player, GameObject npc);
     static partial void MainMovement(GameObject player, GameObject npc);
