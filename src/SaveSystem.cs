@@ -174,7 +174,7 @@ public static class SaveSystem
         }
         else
         {
-            Debug.LogWarning("You are attempting to delete data in realm " + Realm.instance.realmName + ", but there is no such save file.");
+            Debug.LogWarning("You are attempting to delete data in realm " + realmName + ", but there is no such save file.");
         }
     }
     #endregion DELETE DATA
