@@ -28,6 +28,8 @@ public class Host
         TMP_Text.TextChanged += (t, s) => { if (current != null) current.changedTexts[t] = s; };
         Engine.ActiveChanged += (go, active) => { if (go.transform is RectTransform && current != null && !current.changedPanels.Exists(p => p.go == go)) current.changedPanels.Add((go, !active)); };
         SceneManager.SceneStarted += s => current?.output.WriteLine($"== scene: {s.name} ==");
+        // What the scene hides as it is laid out is no change a player sees.
+        SceneManager.sceneLoaded += (s, m) => current?.changedPanels.Clear();
     }
 
     static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
@@ -63,10 +65,10 @@ public class Host
             case "help":
                 output.WriteLine("press ACTION|<Device>/control   tap an action (or a control)\n" +
                                  "hold ACTION SECONDS             hold it down\n" +
-                                 "move X Y SECONDS                hold the Move action at (X,Y)\n" +
+                                 "move X Y SECONDS [ACTION]       hold the Move action at (X,Y) (and ACTION, e.g. Gallop)\n" +
                                  "aim X Y                         point the stick/mouse for the reply wheel\n" +
                                  "wait SECONDS                    let time pass\n" +
-                                 "click PATH                      click a Button or Toggle\n" +
+                                 "click PATH                      click a Button or Toggle, or open a Dropdown\n" +
                                  "set PATH VALUE                  set a Slider, InputField or Dropdown\n" +
                                  "show PATH                       an object's state, position and texts\n" +
                                  "scene NAME                      load a scene\n" +
@@ -75,9 +77,11 @@ public class Host
             case "press": Input(a[0], 0.1f); break;
             case "hold": Input(a[0], Float(a[1])); break;
             case "move":
+                if (a.Length > 3 && !InputHost.Press(a[3])) { output.WriteLine($"? no action or control '{a[3]}'"); break; }
                 InputHost.Move(new Vector2(Float(a[0]), Float(a[1])));
                 Engine.Run(a.Length > 2 ? Float(a[2]) : 0.5f);
                 InputHost.Move(Vector2.zero);
+                if (a.Length > 3) InputHost.Release(a[3]);
                 Engine.Frame();
                 break;
             case "aim": InputHost.Aim(new Vector2(Float(a[0]), Float(a[1]))); Engine.Frame(); break;
@@ -106,7 +110,9 @@ public class Host
     {
         path = path.Trim('/', '"');
         var all = Engine.AllObjects().ToList();
-        return all.FirstOrDefault(g => PathOf(g) == path) ?? all.FirstOrDefault(g => PathOf(g).EndsWith("/" + path)) ?? all.FirstOrDefault(g => g.name == path);
+        return all.FirstOrDefault(g => PathOf(g) == path) ?? all.FirstOrDefault(g => PathOf(g).EndsWith("/" + path)) ?? all.FirstOrDefault(g => g.name == path)
+            // or a control by its label, as a player reads it ("Lock List/Buttons/Coat")
+            ?? all.FirstOrDefault(g => g.GetComponent<Selectable>() != null && g.transform.parent != null && ("/" + PathOf(g.transform.parent.gameObject) + "/" + g.GetComponentInChildren<TMP_Text>()?.text).EndsWith("/" + path));
     }
 
     static GameObject Path(string[] words)
@@ -124,9 +130,15 @@ public class Host
 
     void Click(GameObject go)
     {
-        if (go.GetComponent<Toggle>() is Toggle t) t.isOn = !t.isOn;
-        else if (go.GetComponent<Button>() is Button b) b.onClick.Invoke();
-        else throw new ArgumentException($"'{go.name}' is no Button or Toggle");
+        // As the UI's event system does, a listener's exception is logged and play goes on.
+        try
+        {
+            if (go.GetComponent<Toggle>() is Toggle t) t.isOn = !t.isOn;
+            else if (go.GetComponent<Button>() is Button b) b.onClick.Invoke();
+            else if (go.GetComponent<TMP_Dropdown>() is TMP_Dropdown d) d.OnPointerClick(null); // opens its list
+            else throw new ArgumentException($"'{go.name}' is no Button, Toggle or Dropdown");
+        }
+        catch (Exception e) when (!(e is ArgumentException)) { Debug.LogException(e); }
         Engine.Frame();
     }
 
@@ -136,8 +148,8 @@ public class Host
         else if (go.GetComponent<TMP_InputField>() is TMP_InputField f)
         {
             f.text = value.Replace('_', ' ');
-            f.onEndEdit.Invoke(f.text);
-            f.onSubmit.Invoke(f.text);
+            foreach (var ev in new[] { f.onEndEdit, f.onSubmit })
+                try { ev.Invoke(f.text); } catch (Exception e) { Debug.LogException(e); }
         }
         else if (go.GetComponent<TMP_Dropdown>() is TMP_Dropdown d)
         {
@@ -152,7 +164,7 @@ public class Host
     {
         var p = go.transform.position;
         output.WriteLine($"{PathOf(go)}: {(go.activeInHierarchy ? "active" : go.activeSelf ? "active, parent hidden" : "hidden")} at ({p.x.ToString("F2", Inv)}, {p.y.ToString("F2", Inv)})" +
-                         $" rotation {go.transform.eulerAngles.z.ToString("F1", Inv)} scale {go.transform.localScale.x.ToString("F2", Inv)}");
+                         $" rotation {go.transform.eulerAngles.z.ToString("F1", Inv)}{(Mathf.Round(go.transform.eulerAngles.y) % 360 != 0 ? " turned " + go.transform.eulerAngles.y.ToString("F0", Inv) : "")} scale {go.transform.localScale.x.ToString("F2", Inv)}");
         foreach (var c in go.GetComponents<Component>())
         {
             switch (c)
@@ -162,7 +174,12 @@ public class Host
                 case Slider s: output.WriteLine($"  slider {s.value.ToString("F2", Inv)}"); break;
                 case Toggle t: output.WriteLine($"  toggle {(t.isOn ? "on" : "off")}"); break;
                 case Animator an: output.WriteLine($"  animator {an.currentState} " + string.Join(" ", an.parameters.Select(x => $"{x.name}={Param(an, x)}"))); break;
-                case AudioSource au: output.WriteLine($"  audio {au.clip?.name ?? "no clip"} volume {au.volume.ToString("F2", Inv)} {(au.isPlaying ? "playing" : "stopped")}"); break;
+                case AudioSource au: output.WriteLine($"  audio {au.clip?.name ?? "no clip"} volume {au.volume.ToString("F2", Inv)} {(au.isPlaying ? "playing" : "stopped")}{(au.mute ? " muted" : "")}"); break;
+                case UnityEngine.Rendering.Volume v: output.WriteLine("  volume " + string.Join(" ", v.profile.components.Select(x => $"{x.name} {(x.active ? "on" : "off")}"))); break;
+                case MixerManager m:
+                    output.WriteLine($"  mixer snapshot {m.mixer.currentSnapshot?.name} " + string.Join(" ", m.volumeSliders.Select(x => x.GetComponent<AudioChannelSlider>().channelName)
+                        .Select(n => { m.mixer.GetFloat(n, out float db); return $"{n} {db.ToString("F1", Inv)} dB"; })));
+                    break;
             }
         }
         foreach (var t in go.GetComponentsInChildren<TMP_Text>(true))

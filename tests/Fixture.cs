@@ -18,8 +18,8 @@ public abstract class GameTest : IDisposable
         UnityEngine.Random.InitState(1);
     }
 
-    /// <summary>Starts the game as the player does (first scene, or the one named).</summary>
-    protected Host Start(string scene = null)
+    /// <summary>Starts the game in the main scene (or the one named; null: the first, as the player does).</summary>
+    protected Host Start(string scene = "Main")
     {
         Host = new Host(Output);
         Host.Start(scene);

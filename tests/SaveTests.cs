@@ -149,7 +149,8 @@ public class SaveTests : GameTest
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         Assert.Contains("[log] You have deleted all data assosiated with the realm", reset);
         Assert.Contains("deleted: Default Realm/Object State List.pon", reset);
-        Do("wait 1.5");
+        Do("wait 9"); // the loading screen and the credits, then the main scene
+        Assert.Equal("Main", SceneManager.GetActiveScene().name);
         Assert.Equal("Player", Find<Identity>("Player").characterName);
         Assert.False(Host.Find("Picnic Basket").activeSelf);
         Assert.Equal(new[] { "Character List.pon" }, Directory.GetFiles(RealmFolder).Select(Path.GetFileName));
