@@ -122,10 +122,7 @@ public class CustomizeChar : MonoBehaviour
     {
         nameField.text = pIdentity.characterName;
         lastNameField.text = pIdentity.lastName;
-        // Only the male icon gets set here, so the button keeps whatever icon it last showed for a
-        // female pony.
-        if (pIdentity.isMale)
-            genderButton.SwapIconImage(1);
+        genderButton.SwapIconImage(pIdentity.isMale ? 1 : 0);
         LoadAppearanceColorLocks();
         menuSelect.UpdateColorPickers();
         menuSelect.AutoHighlightButton();

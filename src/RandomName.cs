@@ -89,7 +89,7 @@ public class RandomName : MonoBehaviour
             // Drawn before the check below, so compoundNouns must hold at least one entry even
             // when the chance is zero.
             CompoundNoun nameParts = compoundNouns[Random.Range(0, compoundNouns.Count)];
-            if(compoundNounChance > 0) //There's a chance the noun alone is already compound.
+            if(DiceRoll() <= compoundNounChance) //There's a chance the noun alone is already compound.
             {
                 newName = MakeCompoundNoun(nameParts);
             }

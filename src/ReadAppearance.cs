@@ -70,6 +70,10 @@ public class ReadAppearance : MonoBehaviour //Script on active Model Change Butt
                 itemButtons[app.holdBeardID].ToggleUseHighlight(true);
                 break;
 
+            case "Mustache":
+                itemButtons[app.holdMustacheID].ToggleUseHighlight(true);
+                break;
+
             case "Tail":
                 itemButtons[app.holdTailID].ToggleUseHighlight(true);
                 break;
