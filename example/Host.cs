@@ -111,7 +111,7 @@ public class Host
         path = path.Trim('/', '"');
         var all = Engine.AllObjects().ToList();
         return all.FirstOrDefault(g => PathOf(g) == path) ?? all.FirstOrDefault(g => PathOf(g).EndsWith("/" + path)) ?? all.FirstOrDefault(g => g.name == path)
-            // or a control by its label, as a player reads it ("Lock List/Buttons/Coat")
+            // or a control by its label, as a player reads it ("Mane Color Card/Lock Targets/Coat")
             ?? all.FirstOrDefault(g => g.GetComponent<Selectable>() != null && g.transform.parent != null && ("/" + PathOf(g.transform.parent.gameObject) + "/" + g.GetComponentInChildren<TMP_Text>()?.text).EndsWith("/" + path));
     }
 
@@ -173,7 +173,8 @@ public class Host
                 case Image i: output.WriteLine($"  image {(i.enabled ? "on" : "off")} {i.sprite?.name ?? ""} colour {i.color}"); break;
                 case Slider s: output.WriteLine($"  slider {s.value.ToString("F2", Inv)}"); break;
                 case Toggle t: output.WriteLine($"  toggle {(t.isOn ? "on" : "off")}"); break;
-                case Animator an: output.WriteLine($"  animator {an.currentState} " + string.Join(" ", an.parameters.Select(x => $"{x.name}={Param(an, x)}"))); break;
+                case Animator an: output.WriteLine($"  animator {an.currentState} " + string.Join(" ", an.parameters.Select(x => $"{x.name}={Param(an, x)}")) + (an.currentState != "" ? $" (state time {an.currentStateTime.ToString("F2", Inv)})" : "")); break;
+                case UnityEngine.Rendering.Universal.Light2D l: output.WriteLine($"  light radius {l.pointLightOuterRadius.ToString("F2", Inv)} intensity {l.intensity.ToString("F2", Inv)}"); break;
                 case AudioSource au: output.WriteLine($"  audio {au.clip?.name ?? "no clip"} volume {au.volume.ToString("F2", Inv)} {(au.isPlaying ? "playing" : "stopped")}{(au.mute ? " muted" : "")}"); break;
                 case UnityEngine.Rendering.Volume v: output.WriteLine("  volume " + string.Join(" ", v.profile.components.Select(x => $"{x.name} {(x.active ? "on" : "off")}"))); break;
                 case MixerManager m:
