@@ -90,6 +90,10 @@ public class HintManager : MonoBehaviour //Universal Hint box, called by "TimedH
         
         hintText.text = newHint;
 
+        // The previous hint's timed clear and action no longer apply to this one.
+        CancelInvoke("ClearHint");
+        if (actionRef != null) actionRef.performed -= TriggerClearHint;
+
         if (actionName != null)
         {
             actionRef = playerInput.currentActionMap.FindAction(actionName, false);

@@ -109,12 +109,14 @@ public class InputCustomizeButton : MonoBehaviour
                 break;
         }
 
+        // Each call starts from the scheme's own index (joystick 2, which no case below names), so
+        // the offset is not added again on every scheme change.
+        bindingIndex = controlScheme;
+
         switch (controlType)
         {
             case (controlTypes.button):
 
-                // Joystick is scheme 2 and has no case in any switch, so only the offset is added
-                // to the previous bindingIndex.
                 switch (controlScheme)
                 {
                     case 0:
@@ -129,7 +131,7 @@ public class InputCustomizeButton : MonoBehaviour
             case (controlTypes.axis):
 
                 // Axis indices skip the composite entries. Keyboard negative/positive are 1 and 2,
-                // and the gamepad pair follows at 4 and 5. Up and Down leave the index unchanged.
+                // and the gamepad pair follows at 4 and 5. Up and Down keep the scheme's index.
                 switch (controlScheme)
                 {
                     case 0:
