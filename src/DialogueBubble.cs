@@ -31,6 +31,7 @@ public class DialogueBubble : MonoBehaviour
 		bubbleTrackVector = Camera.main.WorldToScreenPoint(parent.position);
 		parentPos         = bubbleTrackVector;
 		tracking          = true;
+		opened            = true; //Shown for a frame, so RemoveTextBubble lets its close animation play.
 		playerControls    = false; //On being stepped into, human characters will cause the control to be enabled.
 
 		// Half sizes are kept because the position being set is the bubble's centre.

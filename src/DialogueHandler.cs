@@ -826,10 +826,8 @@ public class DialogueHandler : MonoBehaviour
             switch (c.method)
             {
                 case DialogueCommand.methods.modifyRelationship:
-                    // int.Parse accepts a leading sign, so "-5" gives -5. Under operand '-' that
-                    // value is then subtracted, which adds 5. A value of "+5" adds 5, and "=5"
-                    // does not parse as an int.
-                    ModRelation(relation, operand, int.Parse(c.value));
+                    // The sign is the operand, so only the number after it is parsed.
+                    ModRelation(relation, operand, int.Parse(c.value.TrimStart('+', '-', '=')));
                     break;
                 case DialogueCommand.methods.changeScene:
                     ChangeScene(c.value);

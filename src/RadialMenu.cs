@@ -46,8 +46,8 @@ public class RadialMenu : MonoBehaviour
         {
             if (i == -1)
             {
-                // Leaving out the goodbye entry shifts the replies so they no longer line up with
-                // Entries[i + 1].
+                // After the partner's goodbye or interruption the goodbye entry is left out, but
+                // its slot is kept (hidden) so the replies still line up with Entries[i + 1].
                 if (dh.chatPartner.activeLine.tag != "Goodbye" && dh.chatPartner.activeLine.tag != "Interruption")
                 {
                     AddEntry("[Say Goodbye]");
@@ -56,6 +56,12 @@ public class RadialMenu : MonoBehaviour
                     Entries[0].GetComponentsInChildren<Image>()[1].rectTransform.sizeDelta = new Vector2(1450, 155);
                     responseBorders.Add(Entries[i + 1].GetComponent<Animator>());
                     responseBorders[i + 1].GetComponentsInChildren<Image>()[1].color = dh.chatPartner.GetComponent<Appearance>().primaryHighlight;
+                }
+                else
+                {
+                    AddEntry("");
+                    Entries[0].gameObject.SetActive(false);
+                    responseBorders.Add(Entries[0].GetComponent<Animator>());
                 }
             }
             else if (dh.isSpeaker)

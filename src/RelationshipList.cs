@@ -68,6 +68,15 @@ public class RelationshipList : MonoBehaviour
                     else                    
                         key = relation.character;
 
+                    // The other character gets the same record mirrored, so it points back at the first.
+                    if (j == 1)
+                    {
+                        Relation mirrorRelation = UnpackRelationData(relList.relationshipList[i]);
+                        mirrorRelation.character = relation.thisCharacter;
+                        mirrorRelation.thisCharacter = key;
+                        relation = mirrorRelation;
+                    }
+
                     if (relationshipManager.listOfRelations.ContainsKey(key))                    
                         relationshipManager.listOfRelations[key].Add(relation);                    
                     else
@@ -75,15 +84,6 @@ public class RelationshipList : MonoBehaviour
                         List<Relation> newRelList = new List<Relation>();
                         newRelList.Add(relation);
                         relationshipManager.listOfRelations.Add(key, newRelList);
-
-                        if (j == 1)
-                        {
-                            Relation mirrorRelation = UnpackRelationData(relList.relationshipList[i]);
-                            mirrorRelation.character = relation.thisCharacter;
-                            mirrorRelation.thisCharacter = key;
-                            relationshipManager.listOfRelations[key][0] = mirrorRelation;
-                            relationshipManager.listOfRelations[key][0] = mirrorRelation;
-                        }
                     }
                 }
             }
