@@ -64,9 +64,9 @@ public class Behavior : MonoBehaviour
 
         newDirection.targetMovePos = newMark.transform;
         stagePerformance.stageDirections.Add(newDirection);
-        // SetActiveDirection targets index 0, which is the first direction added and not the new
-        // one.
-        stagePerformance.SetActiveDirection();
+        // SetActiveDirection restarts at index 0, so only the first direction starts the performance;
+        // later ones follow on from the mark reached.
+        if (stagePerformance.stageDirections.Count == 1) stagePerformance.SetActiveDirection();
 
         lastStageMark = newMark;
     }

@@ -106,7 +106,7 @@ public class MoveController : MonoBehaviour
         {
             movLocked = false;
             movScript.autoBrake = false;
-            RecallLastMovement();
+            if (disabled.Count == 0) RecallLastMovement(); // Something that disabled movement meanwhile keeps it off.
 
             movScript.isCrouching = false;
             playerAnimator.SetBool("Is Crouching", false);

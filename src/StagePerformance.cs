@@ -21,6 +21,7 @@ public class StagePerformance : MonoBehaviour
 
     bool positioningChar;
     float charDistance;
+    float waited;
     Vector2 charMagnet; // Not the pickup for words
 
     /// <summary>
@@ -126,14 +127,15 @@ public class StagePerformance : MonoBehaviour
             if (activeDirection.waitAtMark <= 0 && activeDirection.allowEarlyBreak && moveController.lastChangeInMovement != Vector2.zero && Vector2.Distance(actor.position, activeDirection.targetMovePos.position) < activeDirection.softRadius)
                 TargetNewMark();
 
-            // Both axes inside markRadius counts as arrived, and the wait starts counting down.
+            // Both axes inside markRadius counts as arrived, and the wait is counted here, not on the
+            // shared direction, so every lap waits again.
             if (charMagnet.x == 0 && charMagnet.y == 0)
             {
-                if (activeDirection.waitAtMark > 0f)
-                    activeDirection.waitAtMark -= Time.deltaTime;
+                if (waited < activeDirection.waitAtMark)
+                    waited += Time.deltaTime;
                 else
                 {
-                    activeDirection.waitAtMark = 0f;
+                    waited = 0f;
                     TargetNewMark();
                 }
             }
