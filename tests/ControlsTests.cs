@@ -34,6 +34,7 @@ public class ControlsTests : GameTest
             Assert.Contains("Interact/Binding/Text\": G", shown);
             Assert.Contains("hidden: UI/Pause Menu/Pause Screen/Pop Up Warning", shown);
             Assert.False(Warned("Interact"));
+            Assert.Equal(1 - 6 / 22f, Find<ScrollRect>("Controls/Bindings").verticalNormalizedPosition, 3); // Interact in view
 
             Rebind("Jump", "<Keyboard>/g");
             Assert.True(Warned("Jump") && Warned("Interact"));
@@ -60,6 +61,7 @@ public class ControlsTests : GameTest
             performed.Clear();
             Do("press <Keyboard>/g");
             Assert.Contains("Interact", performed);
+            Assert.DoesNotContain("[exception]", Output.ToString());
         }
         finally { Scenes.PlayerAction -= Count; }
     }
