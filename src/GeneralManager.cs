@@ -37,7 +37,7 @@ public class GeneralManager : MonoBehaviour
     {
         if (submit)
         {
-            dh.dialogueSpeed = (-dialogueSpeed) + 10;
+            dh.dialogueSpeed = instantDialogue ? 0 : (-dialogueSpeed) + 10;
             dialogueHandlers.Add(dh);
         }
         else
