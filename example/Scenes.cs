@@ -83,6 +83,8 @@ public static partial class Scenes
         MainPause(player, ui.transform);
         MainControls(player, ui.transform);
         MainScenery(player, ui.transform);
+        // The settings panel is hidden with the pause screen; the parts above find it at UI/Settings.
+        settings.SetParent(ui.transform.Find("Pause Menu/Pause Screen"), false);
     }
 
     // Each job's part of the main scene (Scenes.<Job>.cs).
@@ -100,10 +102,12 @@ public static partial class Scenes
     {
         var settings = UIObj("Settings", ui);
         settings.SetActive(false);
-        var general = UIObj("General", settings.transform);
+        var general = UIObj("Dialogue", UIObj("General", settings.transform).transform);
         Add<GeneralManager>(Obj("General Manager"), g =>
         {
+            g.dialogueSpeed = 8;
             g.textSpeedSlider = Slider("Text Speed", general.transform, 1, 9, true);
+            g.textSpeedSlider.value = 8;
             g.textSpeedField = Field("Text Speed Field", general.transform);
             g.displayInstantToggle = Toggle("Instant Text", general.transform);
             g.skipPlayerToggle = Toggle("Skip Player Responses", general.transform);
@@ -121,7 +125,7 @@ public static partial class Scenes
         var pauseGo = UIObj("Pause Menu", ui);
         var screen = UIObj("Pause Screen", pauseGo.transform);
         screen.SetActive(false);
-        var volume = Add<Volume>(Obj("Blur Volume"), v => { v.profile = new VolumeProfile(); v.profile.Add<DepthOfField>(); });
+        var volume = Add<Volume>(Obj("Blur Volume"), v => { v.profile = new VolumeProfile(); v.profile.Add<DepthOfField>().active = false; });
         Add<PauseMenu>(pauseGo, p =>
         {
             p.playerInput = player.GetComponent<PlayerInput>();
