@@ -122,6 +122,7 @@ public class CharacterList : MonoBehaviour
         appearance.colorLocks = data.colorLocks;
         appearance.voicePitch = data.voicePitch;
         appearance.GetComponent<SpeechSynthesizer>().voicePitch = data.voicePitch;
+        appearance.TotalUpdate();
     }
     public void SaveList()
     {
