@@ -91,7 +91,8 @@ public class ColorLock : MonoBehaviour //Script on Lock button. This object exis
         }
         // Registers this card as a follower first, so ShareColorDown below also pushes the parent
         // colour onto it.
-        colorCard.sharingToThese.Add(thisColorCard);
+        if (!colorCard.sharingToThese.Contains(thisColorCard))
+            colorCard.sharingToThese.Add(thisColorCard);
         parentColorCard = colorCard;
 
         colorCard.customizeChar.UpdateColorSliders(colorCard, colorCard.ponyPart); //Makes the character visually match and also sets the parent tint color (if one is used)
