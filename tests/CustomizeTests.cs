@@ -20,7 +20,7 @@ public class CustomizeTests : GameTest
     string Open()
     {
         Start("Main");
-        player = Find<Identity>("Player");
+        player = Player();
         look = player.GetComponent<Appearance>();
         return Do("move -1 0 1.5", "press Interact", "wait 0.2");
     }
@@ -66,6 +66,8 @@ public class CustomizeTests : GameTest
         Assert.True(player.isMale);
         Assert.Equal(2, look.maneID);
         Assert.Equal(Hsv(0.25f, 0.5f, 0.75f), look.coatColor);
+        Assert.Equal(Hsv(0.25f, 0.5f, 0.75f), Part(look, "").color);
+        Assert.Equal("Sprites/Customization/Strongheart/Mane/Mane 2 - Medium", Part(look, "Head/Mane").sprite.name);
         Assert.Equal("Dusk", Find<TMPro.TMP_InputField>(Panel + "/Identity/Name").text);
         Assert.Equal("Coat", Find<TMPro.TMP_Text>(Card("Mane") + "/Lock Label").text);
         Assert.Equal(0.25f, Find<Slider>(Card("Coat") + "/Hue").value, 3);

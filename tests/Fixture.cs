@@ -37,6 +37,9 @@ public abstract class GameTest : IDisposable
 
     protected static T Find<T>(string path) where T : Component => Host.Find(path).GetComponent<T>();
 
+    /// <summary>The player's character, whatever name its saved record gave it.</summary>
+    protected static Identity Player() => Array.Find(UnityEngine.Object.FindObjectsOfType<Identity>(), i => i.playerStatus == Identity.PlayerStatuses.ActivePlayer);
+
     public void Dispose()
     {
         Engine.Reset();

@@ -52,7 +52,7 @@ public class SaveTests : GameTest
 
         Start();
         Do("wait 1.5");
-        player = Find<Identity>("Player");
+        player = Player();
         clover = Find<Identity>("Clover");
         var looks = player.GetComponent<Appearance>();
         Assert.Equal("Sunny", player.characterName);
@@ -101,7 +101,7 @@ public class SaveTests : GameTest
         SaveSystem.SaveCharacterList(new CharacterListData { realmName = Scenes.Realm, characterList = { old, newer } });
 
         Start();
-        Identity player = Find<Identity>("Player"), clover = Find<Identity>("Clover");
+        Identity player = Player(), clover = Find<Identity>("Clover Meadow");
         var looks = player.GetComponent<Appearance>();
         Assert.Equal(("Sunny", "", "oldplayr"), (player.characterName, player.lastName, player.UID));
         Assert.Equal(1f, looks.sideManeColor.r);
