@@ -1,6 +1,6 @@
 // The main scene's part for moving about: the ground and a ledge to fall from, the notice board to
-// engage, the station with its event triggers, an item of each kind to pick up and use, sitting, a pony
-// that wanders, a short scripted walk on the pier, and the debug scripts.
+// engage, the station with its event triggers, an item of each kind to pick up and use, sitting, a bush
+// to buck, a cart to drag, a pony that wanders, a short scripted walk on the pier, and the debug scripts.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -64,6 +64,25 @@ public static partial class Scenes
         foreach (var state in new[] { "Jump", "Extend Stick", "Cast Fishing Line" }) Clip(anim, state, on => { if (on) anim.Play(state); });
         Clip(holdAnim, "Consume", on => { if (on) holdAnim.Play("Consume"); });
         Add<HoofSteps>(container.gameObject);
+
+        // A buck kicks out behind (the clip shows the hitbox for a moment): bucking the bush shakes it.
+        var hitbox = Obj("Buck Hitbox", player.transform.Find("Colliders"), 0.6f, 0);
+        Add<BoxCollider2D>(hitbox, c => { c.isTrigger = true; c.size = new Vector2(0.6f, 0.4f); });
+        hitbox.SetActive(false);
+        Clip(anim, "Jump", on => { if (on) { hitbox.SetActive(true); events.StartCoroutine(After(0.3f, () => hitbox.SetActive(false))); } });
+        var bush = Obj("Bush", null, 3, 3);
+        Add<SpriteRenderer>(bush);
+        Add<CircleCollider2D>(bush, c => { c.isTrigger = true; c.radius = 0.5f; });
+        var rustle = Add<TreeShake>(bush);
+        Add<BuckEvent>(bush).onBuck.AddListener(rustle.ShakeBurst);
+
+        // The cart: bumping into it hitches it, and galloping drags it along.
+        var cart = Obj("Cart", null, -12, -2);
+        cart.tag = "Pullable";
+        Add<SpriteRenderer>(cart);
+        Add<BoxCollider2D>(cart, c => c.size = new Vector2(1.2f, 0.8f));
+        var hitch = Add<AnyEventTrigger>(player, a => a.targetTag = "Pullable");
+        hitch.onCollisionEnter.AddListener(() => player.GetComponent<Movement>().PullNewObject(hitch));
 
         // The notice board: walk up, Interact, read; its Close button lets go.
         var board = Obj("Notice Board", null, -2, -4);

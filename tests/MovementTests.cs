@@ -39,6 +39,7 @@ public class MovementTests : GameTest
         Assert.Contains("shown: UI/Disabled on Pause/Notice Board/Page", engaged);
         Assert.Contains("hidden: Notice Board/Prompt/Bubble", engaged);
         Assert.InRange(P.position.x, -2.3f, -1.7f); // walked to the spot and held there
+        Assert.Equal(new[] { Find<Identity>("Player").UID }, Find<MoveController>("Player").disabled);
         Assert.Equal("UI", Find<UnityEngine.InputSystem.PlayerInput>("Player").currentActionMap.name);
         Assert.Equal("Camera Point", Find<CamTracker>("Camera Crane").pointOfInterest.name);
 
@@ -188,6 +189,25 @@ public class MovementTests : GameTest
         Assert.False(anim.GetBool("Is Sitting"));
         Assert.False(anim.GetBool("Is Reading"));
         Assert.Empty(acts.activities);
+    }
+
+    [Fact]
+    public void BuckingShakesTheBushAndGallopingDragsTheCart()
+    {
+        Start();
+        var bush = Find<TreeShake>("Bush");
+        Do("move 1 0 1.05", "move 0 1 0.8", "press Jump");
+        Assert.False(bush.shaking); // no buck unless crouched
+        Do("press Crouch", "press Jump");
+        Assert.True(bush.shaking);
+
+        Start();
+        var cart = Host.Find("Cart").transform;
+        Do("move 0 -1 0.4", "move -1 0 2.85", "move 1 0 1 Gallop");
+        Assert.True(cart.position.x > -7);
+        float x = cart.position.x;
+        Do("move 1 0 1");
+        Assert.Equal(x, cart.position.x, 2); // left behind at a walk
     }
 
     [Fact]
