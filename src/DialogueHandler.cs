@@ -844,7 +844,7 @@ public class DialogueHandler : MonoBehaviour
                     // A completed quest given by this character takes priority. If its act has a
                     // "Finale" scene, the conversation jumps there before in-progress quests are
                     // looked at.
-                    Quest doneQuest = lastChatPartner.questLog.completed.Find(x => x.questGiver == name && x.questStatus == Quest.questStatuses.completed);
+                    Quest doneQuest = lastChatPartner.questLog.completed.Find(x => x.questGiver == identity.UID && x.questStatus == Quest.questStatuses.completed);
                     if (doneQuest != null)
                     {
                         intent = intentCatalogue.UpdateOnQuest;

@@ -104,8 +104,8 @@ public class QuestList : MonoBehaviour
     } 
     public List<QuestData> questList = new List<QuestData>();
     /// <summary>
-    /// Rebuilds one character's log from saved quests. Player characters are matched by UID and
-    /// NPCs by character name. Givers are filed by GameObject name and questers by UID.
+    /// Rebuilds one character's log from saved quests. Players and NPCs alike are matched by UID,
+    /// the form givers and questers are filed in.
     /// </summary>
     public void HandOutQuests(QuestLog log)
     {
@@ -137,7 +137,7 @@ public class QuestList : MonoBehaviour
 
                         QuestGoal goal;
                         // The first Active goal is set up again; if no goal is active, goal is
-                        // null.
+                        // null and nothing is set up.
                         goal = loadedQuest.primaryGoals.Find(x => x.goalStatus == QuestGoal.GoalStatuses.Active);
 
                         log.inProgress.Add(loadedQuest);
@@ -158,7 +158,7 @@ public class QuestList : MonoBehaviour
 
             foreach (QuestData qD in questList)
             {
-                if (logID.characterName == qD.questerName || logID.characterName == qD.questGiver)
+                if (logID.UID == qD.questerName || logID.UID == qD.questGiver)
                 {
                     QuestGoal goal;
                     Quest loadedQuest = UnpackQuestData(qD);
@@ -217,12 +217,12 @@ public class QuestList : MonoBehaviour
                     }
                     
                 }
+            }
 
-                // The invisible behaviour runs only while no quest checked so far has blocked it.
-                if(!blockersFound) 
-                {
-                    log.GetComponent<InvisibleBehaviour>().RunInvisibleBehaviour();
-                }
+            // The invisible behaviour runs only when none of the character's quests blocks it.
+            if(!blockersFound) 
+            {
+                log.GetComponent<InvisibleBehaviour>().RunInvisibleBehaviour();
             }
         }
     }

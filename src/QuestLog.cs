@@ -46,9 +46,8 @@ public class QuestLog : MonoBehaviour
                     quest.playerQuester = true;
                 }
 
-                // The giver is recorded by GameObject name. InitializeQuest records the quester by
-                // UID.
-                quest.questGiver = gameObject.name;
+                // The giver is recorded by UID, as InitializeQuest records the quester.
+                quest.questGiver = identity.UID;
                 quest.questStatus = Quest.questStatuses.inProgress;
                 recieversLog.inProgress.Add(quest);
                 recieversLog.InitializeQuest(quest);
@@ -79,6 +78,7 @@ public class QuestLog : MonoBehaviour
     /// </summary>
     public void InitializeGoal(Quest quest, QuestGoal goal)
     {
+        if (goal == null) { return; } // a handed-back quest with no active goal has none to set up
 
         if (goal.props != null)
         {
