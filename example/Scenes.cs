@@ -248,6 +248,9 @@ public static partial class Scenes
         else
         {
             Add<MasterScript>(go, m => m.acts = new Act[0]);
+            // QuestList starts an idle NPC's InvisibleBehaviour when it hands quests back: by default it keeps its start spot.
+            var spot = Obj(name + "'s Spot", null, x, y).transform;
+            Add<InvisibleBehaviour>(go, b => b.favoriteSpots = new List<InvisBehavFavoriteSpot> { new InvisBehavFavoriteSpot { spotLocation = spot } });
         }
         return go;
     }
