@@ -138,7 +138,7 @@ public static partial class Scenes
             Add<EventTrigger>(go, e => { e.eventName = eventName; e.roofAnimator = roof; e.curtainAnimator = curtain; e.audioTrans = ambience; });
         }
         Event("Doorstep", "Outside Station", 0, -7.4f, 6, 0.6f);
-        Event("Waiting Room", "Inside Station", -1, -10, 4, 4);
+        Event("Waiting Room", "Inside Station", 0, -10, 6, 4);
         Event("Dressing Room", "Inside Dressing Room", 2.5f, -10.5f, 1, 3);
         Event("Dressing Room Door", "Outside Dressing Room", 1.75f, -10.5f, 0.5f, 3);
         foreach (var x in new[] { 5f, 7f })
