@@ -1,5 +1,5 @@
-// The controls settings: a rebind row per action of the game, the device display, the input prompts
-// and the hint display, laid out as InputManager, InputCustomizeButton and HintManager read them.
+// The controls settings: a rebind row per action of the game, the device display and the input prompts,
+// laid out as InputManager and InputCustomizeButton read them.
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;
@@ -98,11 +98,5 @@ public static partial class Scenes
         }
         foreach (var f in Object.FindObjectsOfType<FlexibleIconPrompt>(true))
             if (!manager.flexPrompts.Contains(f)) manager.flexPrompts.Add(f);
-
-        // The hint box is empty and its text hidden until a hint is shown.
-        var hint = ui.Find("Disabled on Pause/Hint Display").GetComponent<HintManager>();
-        hint.hintBG.color = new Color(0, 0, 0, 0.8f);
-        hint.hintText.color = new Color(1, 1, 1, 0);
-        hint.hintText.gameObject.SetActive(false);
     }
 }

@@ -57,7 +57,13 @@ public static partial class Scenes
         UIObj("Dialogue UI", disabledOnPause.transform);
         Add<RadialMenu>(UIObj("Radial Response", disabledOnPause.transform), r => r.responseBorders = new List<Animator>());
         var hint = UIObj("Hint Display", disabledOnPause.transform);
-        Add<HintManager>(hint, h => { h.hintBG = Add<Image>(hint); h.hintText = Label("Hint Text", hint.transform); h.fadeSpeed = 4; });
+        Add<HintManager>(hint, h =>
+        {
+            // Box and text stay hidden until a hint shows (HintManager turns them on, then fades them).
+            h.hintBG = Add<Image>(UIObj("Background", hint.transform), i => i.color = new Color(0, 0, 0, 0.8f));
+            h.hintText = Label("Hint Text", hint.transform); h.fadeSpeed = 4;
+            h.hintBG.gameObject.SetActive(false); h.hintText.gameObject.SetActive(false);
+        });
 
         var player = Pony("Player", Identity.PlayerStatuses.ActivePlayer, 0, 0);
         var npc = Pony("Clover", Identity.PlayerStatuses.NPC, 6, 0);
