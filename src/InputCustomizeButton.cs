@@ -243,15 +243,15 @@ public class InputCustomizeButton : MonoBehaviour
         if (enable)
         {
             GetComponent<UI.Button>().interactable = true;
-            GetComponentInChildren<TMPro.TMP_Text>().color = new Color(1, 1, 1);
-            transform.parent.GetComponentInChildren<TMPro.TMP_Text>().color = new Color(1, 1, 1);
+            GetComponentInChildren<TMPro.TMP_Text>(true).color = new Color(1, 1, 1);
+            transform.parent.GetComponentInChildren<TMPro.TMP_Text>(true).color = new Color(1, 1, 1);
             GetComponent<UI.Image>().enabled = true;
         }
         else
         {
             GetComponent<UI.Button>().interactable = false;
-            GetComponentInChildren<TMPro.TMP_Text>().color = new Color(0.651f, 0.651f, 0.651f);
-            transform.parent.GetComponentInChildren<TMPro.TMP_Text>().color = new Color(0.651f, 0.651f, 0.651f);
+            GetComponentInChildren<TMPro.TMP_Text>(true).color = new Color(0.651f, 0.651f, 0.651f);
+            transform.parent.GetComponentInChildren<TMPro.TMP_Text>(true).color = new Color(0.651f, 0.651f, 0.651f);
             GetComponent<UI.Image>().enabled = false;
         }
     }
