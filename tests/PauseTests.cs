@@ -116,9 +116,8 @@ public class PauseTests : GameTest
         Assert.Equal(0, QualitySettings.vSyncCount);
     }
 
-    // Every reset outside the Controls tab stops in InputManager.RefreshUI: InputCustomizeButton.ToggleInteractivity
-    // (246/253) finds no text on the hidden tab's rows. Not this job's to mend: reported.
-    [Fact(Skip = "a reset outside the Controls tab throws in InputCustomizeButton.ToggleInteractivity")]
+    // A reset outside the Controls tab refreshes the hidden tab's rebind rows too.
+    [Fact]
     public void ResetOneCategory()
     {
         Start();
