@@ -42,8 +42,8 @@ public class AudioTransition : MonoBehaviour
         float startMax = audioSource.maxDistance;
 
         // currentTime can pass duration on the last frame, and Lerp clamps the factor to 1, so the
-        // target is still reached. If duration is zero or less, the loop never runs and nothing
-        // changes.
+        // target is still reached. A duration of zero or less sets the preset at once.
+        if (duration <= 0f) duration = Mathf.Epsilon;
         while (currentTime < duration)
         {
             currentTime += Time.deltaTime;

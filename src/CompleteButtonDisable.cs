@@ -27,8 +27,12 @@ public class CompleteButtonDisable : MonoBehaviour
         // Original image colors are captured before any toggling, so re-enabling can restore their
         // exact alpha.
         AssignElements();
-        // Applies any state requested while the object was inactive; patientToggle is false by
-        // default, so the group starts disabled.
+    }
+
+    private void OnEnable()
+    {
+        // Applies the last state requested, also while the object was inactive; patientToggle is
+        // false by default, so the group starts disabled.
         ToggleInteractivity(patientToggle);
     }
 
@@ -56,11 +60,11 @@ public class CompleteButtonDisable : MonoBehaviour
 
     public void ToggleInteractivity(bool enable)
     {
-        // Calls made while inactive are stored and replayed in Awake. Later calls replace earlier
-        // ones.
+        // Each call is stored and replayed in OnEnable, so calls made while inactive apply when the
+        // object shows again. Later calls replace earlier ones.
+        patientToggle = enable;
         if (!isActiveAndEnabled)
         {
-            patientToggle = enable;
             return;
         }
 

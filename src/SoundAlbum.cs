@@ -21,6 +21,7 @@ public class SoundAlbum : MonoBehaviour
         aSources = GetComponents<AudioSource>();
 
         if (aSources.Length == 0) Debug.LogWarning("wtf, there are no audio sources here on " + gameObject.name);
+        else foreach (Sound s in sounds) s.source = aSources[0];
 
         PlayOnAwake();
     }

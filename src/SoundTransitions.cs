@@ -17,6 +17,7 @@ public class SoundTransitions : MonoBehaviour
         audioSource = GetComponent<AudioSource>();
         if (audioSource == null)
             Debug.LogWarning("wtf, there are no audio sources here on " + gameObject.name);
+        foreach (Sound s in sounds) s.source = audioSource;
     }
 
     private void InitializeAudioSource(AudioClip clip)
