@@ -174,6 +174,8 @@ public class Host
                 case Slider s: output.WriteLine($"  slider {s.value.ToString("F2", Inv)}"); break;
                 case Toggle t: output.WriteLine($"  toggle {(t.isOn ? "on" : "off")}"); break;
                 case Animator an: output.WriteLine($"  animator {an.currentState} " + string.Join(" ", an.parameters.Select(x => $"{x.name}={Param(an, x)}")) + (an.currentState != "" ? $" (state time {an.currentStateTime.ToString("F2", Inv)})" : "")); break;
+                case Camera cam: output.WriteLine($"  camera size {cam.orthographicSize.ToString("F2", Inv)}"); break;
+                case Button b when !b.interactable: output.WriteLine("  button disabled"); break;
                 case UnityEngine.Rendering.Universal.Light2D l: output.WriteLine($"  light radius {l.pointLightOuterRadius.ToString("F2", Inv)} intensity {l.intensity.ToString("F2", Inv)}"); break;
                 case AudioSource au: output.WriteLine($"  audio {au.clip?.name ?? "no clip"} volume {au.volume.ToString("F2", Inv)} {(au.isPlaying ? "playing" : "stopped")}{(au.mute ? " muted" : "")}"); break;
                 case UnityEngine.Rendering.Volume v: output.WriteLine("  volume " + string.Join(" ", v.profile.components.Select(x => $"{x.name} {(x.active ? "on" : "off")}"))); break;
