@@ -10,7 +10,8 @@ using ICB = InputCustomizeButton;
 
 public static partial class Scenes
 {
-    // (action, label, type, direction, gamepadOffset, joystickOffset), offsets set to PonyActions' layout:
+    // (actions, label, type, direction, gamepadOffset, joystickOffset), offsets set to PonyActions' layout
+    // (Interact is in both maps: the row rebinds both):
     // Navigate's gamepad stick parts sit at 11-14 (its arrows take 6-9); a joystick row's index is 2 plus
     // its offset: Move's stick 11, Navigate's 16, SwapMenu's buttons 7 and 8.
     static readonly (string action, string label, ICB.controlTypes type, ICB.vectorDirections dir, int pad, int joy)[] ControlRows =
@@ -21,7 +22,7 @@ public static partial class Scenes
         ("Player/Move", "Move Right", ICB.controlTypes.vector2, ICB.vectorDirections.Right, 0, 9),
         ("Player/RadialMenu", "Reply Wheel", ICB.controlTypes.button, 0, 0, 0),
         ("Player/Talk", "Talk", ICB.controlTypes.button, 0, 0, 0),
-        ("Player/Interact", "Interact", ICB.controlTypes.button, 0, 0, 0),
+        ("Player/Interact,UI/Interact", "Interact", ICB.controlTypes.button, 0, 0, 0),
         ("Player/Jump", "Jump", ICB.controlTypes.button, 0, 0, 0),
         ("Player/Crouch", "Crouch", ICB.controlTypes.button, 0, 0, 0),
         ("Player/Gallop", "Gallop", ICB.controlTypes.button, 0, 0, 0),
@@ -67,7 +68,7 @@ public static partial class Scenes
             Add<Image>(UIObj("Warning", go.transform), i => i.enabled = false); // the 3rd Image: duplicate warning
             var b = Add<ICB>(go, c =>
             {
-                c.refActions = new[] { InputActionReference.Create(actions[r.action]) };
+                c.refActions = r.action.Split(',').Select(a => InputActionReference.Create(actions[a])).ToArray();
                 c.pMSettings = pm;
                 c.controlType = r.type; c.vectorDirection = r.dir;
                 c.gamepadOffset = r.pad; c.joystickOffset = r.joy;

@@ -91,7 +91,8 @@ public partial class @PonyActions : IInputActionCollection2, IDisposable
                 { "name": "Pause", "type": "Button" },
                 { "name": "SwapMenu", "type": "Button", "expectedControlType": "Axis" },
                 { "name": "Point", "type": "PassThrough", "expectedControlType": "Vector2" },
-                { "name": "Click", "type": "PassThrough" }
+                { "name": "Click", "type": "PassThrough" },
+                { "name": "Interact", "type": "Button" }
               ],
               "bindings": [
                 { "name": "WASD", "path": "2DVector", "action": "Navigate", "isComposite": true },
@@ -131,7 +132,10 @@ public partial class @PonyActions : IInputActionCollection2, IDisposable
                 { "name": "negative", "path": "<Joystick>/button4", "groups": "Joystick", "action": "SwapMenu", "isPartOfComposite": true },
                 { "name": "positive", "path": "<Joystick>/button5", "groups": "Joystick", "action": "SwapMenu", "isPartOfComposite": true },
                 { "path": "<Mouse>/position", "groups": "KeyboardMouse", "action": "Point" },
-                { "path": "<Mouse>/leftButton", "groups": "KeyboardMouse", "action": "Click" }
+                { "path": "<Mouse>/leftButton", "groups": "KeyboardMouse", "action": "Click" },
+                { "path": "<Keyboard>/e", "groups": "KeyboardMouse", "action": "Interact" },
+                { "path": "<Gamepad>/buttonWest", "groups": "Gamepad", "action": "Interact" },
+                { "path": "<Joystick>/button2", "groups": "Joystick", "action": "Interact" }
               ]
             }
           ],

@@ -43,8 +43,10 @@ public class MovementTests : GameTest
         Assert.Equal("UI", Find<UnityEngine.InputSystem.PlayerInput>("Player").currentActionMap.name);
         Assert.Equal("Camera Point", Find<CamTracker>("Camera Crane").pointOfInterest.name);
 
-        string closed = Do("click Notice Board/Page/Close");
+        string closed = Do("press Interact"); // pressing again lets go, as the panel's Close does
         Assert.Contains("hidden: UI/Disabled on Pause/Notice Board/Page", closed);
+        Assert.False(interact.engaged);
+        Do("press Interact", "click Notice Board/Page/Close");
         Assert.False(interact.engaged);
         Assert.Null(Find<CamTracker>("Camera Crane").pointOfInterest);
         Assert.True(Moved("move 1 0 1") > 3);
