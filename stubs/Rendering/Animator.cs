@@ -42,6 +42,9 @@ namespace UnityEngine
 
         public Animator() { live.Add(this); }
 
+        /// <summary>As Unity's default: a disabled or deactivated animator goes back to its parameters' defaults.</summary>
+        internal void ResetState() { values.Clear(); triggerFrames.Clear(); currentState = ""; currentStateTime = 0; }
+
         /// <summary>Raised when a parameter's value changes (and on every SetTrigger): animator, name, value (bool/float/int).</summary>
         public static event Action<Animator, string, object> ParameterChanged;
         /// <summary>Raised by Play/CrossFade: animator, state name.</summary>

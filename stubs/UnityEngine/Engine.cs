@@ -88,11 +88,13 @@ namespace UnityEngine
             {
                 if (active) { if (deferDepth > 0) { if (!deferred.Contains(c)) deferred.Add(c); } else Awaken(c); }
                 else if (c is MonoBehaviour mb) Disable(mb, true);
+                else if (c is Animator a) a.ResetState();
             }
         }
 
         internal static void EnabledChanged(Behaviour b, bool value)
         {
+            if (b is Animator a && !value) a.ResetState();
             if (!(b is MonoBehaviour mb) || !mb.gameObject.activeInHierarchy || deferDepth > 0 && !mb.awoken) return;
             if (value) Awaken(mb); else Disable(mb, false);
         }
