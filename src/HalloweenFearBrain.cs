@@ -56,6 +56,9 @@ public class HalloweenFearBrain : MonoBehaviour
 
     public void FailurePuff()
     {
+        // A pony whose success puff has run is already dying; a pending one is called off.
+        if (awareOfMare && !IsInvoking("SuccessPuff")) return;
+        CancelInvoke("SuccessPuff");
         // Setting awareOfMare first stops a spook landing during the puff from still paying candy.
         awareOfMare = true;
 

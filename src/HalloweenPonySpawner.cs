@@ -272,6 +272,7 @@ public class HalloweenPonySpawner : MonoBehaviour
         if (totalCandy > candyRecord)
         {
             PlayerPrefs.SetInt("PleaseDon'tModifyThisThanksYou", totalCandy);
+            candyRecord = totalCandy;
             recordText.text = totalCandy.ToString();
         }
 
