@@ -33,37 +33,7 @@ public static partial class Scenes
     static void MainScene()
     {
         var realm = Add<Realm>(Obj("Realm"), r => { r.realmName = Realm; r.version = 0.3f; });
-        var characterList = Add<CharacterList>(Obj("Character List"));
-        var relManager = Add<RelationshipManager>(Obj("Relationship Manager"));
-        relManager.relationshipList = Add<RelationshipList>(relManager.gameObject, l => l.relationshipManager = relManager);
-        var questList = Add<QuestList>(Obj("Quest List"), q => q.characterList = characterList);
-        var objectList = Add<ObjectList>(Obj("Object List"), o => o.objectStateData = new List<ObjectStateData>());
-        Add<ConversationManager>(Obj("Conversation Manager"));
-        Add<VoicePackList>(Obj("Audio Manager"), v => v.voicePacks = new List<VoicePack> { new VoicePack { voiceID = 0, pronounciations = new List<charPronounciation>() } });
-        Add<Wind>(Obj("Environment"));
-        Add<EventSystem>(Obj("EventSystem"));
-
-        var crane = Obj("Camera Crane");
-        var cam = Obj("Main Camera", crane.transform, 0, 0);
-        cam.tag = "MainCamera";
-        Add<Camera>(cam, c => { c.orthographic = true; c.orthographicSize = 5; });
-        var tracker = Add<CamTracker>(crane, t => { t.isTracking = true; t.trackingSpeed = 5; t.zoomSpeed = 1; t.zoomDuration = 1; });
-        Add<CamDarkness>(Obj("Darkness", crane.transform)).gameObject.AddComponent<Animator>();
-
-        var ui = UIObj("UI", null);
-        var disabledOnPause = UIObj("Disabled on Pause", ui.transform);
-        var showAndTell = UIObj("Show and Tell", disabledOnPause.transform);
-        Add<Image>(UIObj("Show and Tell Item", showAndTell.transform), i => i.enabled = false);
-        UIObj("Dialogue UI", disabledOnPause.transform);
-        Add<RadialMenu>(UIObj("Radial Response", disabledOnPause.transform), r => r.responseBorders = new List<Animator>());
-        var hint = UIObj("Hint Display", disabledOnPause.transform);
-        Add<HintManager>(hint, h =>
-        {
-            // Box and text stay hidden until a hint shows (HintManager turns them on, then fades them).
-            h.hintBG = Add<Image>(UIObj("Background", hint.transform), i => i.color = new Color(0, 0, 0, 0.8f));
-            h.hintText = Label("Hint Text", hint.transform); h.fadeSpeed = 4;
-            h.hintBG.gameObject.SetActive(false); h.hintText.gameObject.SetActive(false);
-        });
+        var (characterList, relManager, questList, objectList, tracker, ui, hint) = Managers();
 
         var player = Pony("Player", Identity.PlayerStatuses.ActivePlayer, 0, 0);
         var npc = Pony("Clover", Identity.PlayerStatuses.NPC, 6, 0);
@@ -102,6 +72,43 @@ public static partial class Scenes
     static partial void MainPause(GameObject player, Transform ui);
     static partial void MainControls(GameObject player, Transform ui);
     static partial void MainScenery(GameObject player, Transform ui);
+
+    /// <summary>The managers, camera and UI that the characters' scripts find by name (the main and Halloween scenes).</summary>
+    static (CharacterList, RelationshipManager, QuestList, ObjectList, CamTracker, GameObject, GameObject) Managers()
+    {
+        var characterList = Add<CharacterList>(Obj("Character List"));
+        var relManager = Add<RelationshipManager>(Obj("Relationship Manager"));
+        relManager.relationshipList = Add<RelationshipList>(relManager.gameObject, l => l.relationshipManager = relManager);
+        var questList = Add<QuestList>(Obj("Quest List"), q => q.characterList = characterList);
+        var objectList = Add<ObjectList>(Obj("Object List"), o => o.objectStateData = new List<ObjectStateData>());
+        Add<ConversationManager>(Obj("Conversation Manager"));
+        Add<VoicePackList>(Obj("Audio Manager"), v => v.voicePacks = new List<VoicePack> { new VoicePack { voiceID = 0, pronounciations = new List<charPronounciation>() } });
+        Add<Wind>(Obj("Environment"));
+        Add<EventSystem>(Obj("EventSystem"));
+
+        var crane = Obj("Camera Crane");
+        var cam = Obj("Main Camera", crane.transform, 0, 0);
+        cam.tag = "MainCamera";
+        Add<Camera>(cam, c => { c.orthographic = true; c.orthographicSize = 5; });
+        var tracker = Add<CamTracker>(crane, t => { t.isTracking = true; t.trackingSpeed = 5; t.zoomSpeed = 1; t.zoomDuration = 1; });
+        Add<CamDarkness>(Obj("Darkness", crane.transform)).gameObject.AddComponent<Animator>();
+
+        var ui = UIObj("UI", null);
+        var disabledOnPause = UIObj("Disabled on Pause", ui.transform);
+        var showAndTell = UIObj("Show and Tell", disabledOnPause.transform);
+        Add<Image>(UIObj("Show and Tell Item", showAndTell.transform), i => i.enabled = false);
+        UIObj("Dialogue UI", disabledOnPause.transform);
+        Add<RadialMenu>(UIObj("Radial Response", disabledOnPause.transform), r => r.responseBorders = new List<Animator>());
+        var hint = UIObj("Hint Display", disabledOnPause.transform);
+        Add<HintManager>(hint, h =>
+        {
+            // Box and text stay hidden until a hint shows (HintManager turns them on, then fades them).
+            h.hintBG = Add<Image>(UIObj("Background", hint.transform), i => i.color = new Color(0, 0, 0, 0.8f));
+            h.hintText = Label("Hint Text", hint.transform); h.fadeSpeed = 4;
+            h.hintBG.gameObject.SetActive(false); h.hintText.gameObject.SetActive(false);
+        });
+        return (characterList, relManager, questList, objectList, tracker, ui, hint);
+    }
 
     /// <summary>The dialogue settings the General Manager reads and writes.</summary>
     static Transform GeneralSettings(Transform ui)
