@@ -49,6 +49,7 @@ public static partial class Scenes
         {
             s.characterList = characterList; s.relationshipList = relManager.relationshipList; s.questList = questList; s.objectList = objectList;
             s.charactersAlreadyInScene = new List<Transform> { player.transform, npc.transform };
+            s.startSceneFrozen = creditsRolling;
         });
 
         MainSaves(player, npc, ui.transform);
