@@ -186,7 +186,7 @@ public class Host
             }
         }
         foreach (var t in go.GetComponentsInChildren<TMP_Text>(true))
-            output.WriteLine($"  text {PathOf(t.gameObject)}: \"{t.text}\"");
+            output.WriteLine($"  text {PathOf(t.gameObject)}: \"{t.text}\"" + (t.color.a < 1 ? $" alpha {t.color.a.ToString("F2", Inv)}" : ""));
     }
 
     static string Param(Animator an, AnimatorControllerParameter p) =>
@@ -198,10 +198,12 @@ public class Host
         foreach (var (go, before) in changedPanels)
             if (go && go.activeSelf != before) output.WriteLine($"{(go.activeSelf ? "shown" : "hidden")}: {PathOf(go)}");
         changedPanels.Clear();
-        foreach (var kv in changedTexts)
-            if (kv.Key && kv.Key.gameObject.activeInHierarchy && !string.IsNullOrEmpty(kv.Value))
-                output.WriteLine($"\"{PathOf(kv.Key.gameObject)}\": {kv.Value}");
-        changedTexts.Clear();
+        foreach (var kv in changedTexts.ToList())
+        {
+            if (kv.Key && !kv.Key.gameObject.activeInHierarchy) continue; // printed when it is shown
+            if (kv.Key && !string.IsNullOrEmpty(kv.Value)) output.WriteLine($"\"{PathOf(kv.Key.gameObject)}\": {kv.Value}");
+            changedTexts.Remove(kv.Key);
+        }
         var now = SaveFiles();
         foreach (var kv in now)
             if (!savedFiles.TryGetValue(kv.Key, out var t) || t != kv.Value) output.WriteLine($"saved: {kv.Key}");

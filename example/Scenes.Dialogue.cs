@@ -31,7 +31,7 @@ public static partial class Scenes
             interruptions: new[] { Say("Sorry, got to run!", "Interruption", end: true), Say("Where were we?", "Resume") });
 
         Talker(npc,
-            greetings: new[] { Say("Oh! Hello there.", "Greeting", 0, false, Cmd(M.changeScene, "Clover/Meeting", true), Cmd(M.lockControls, "", true)) },
+            greetings: new[] { Say("Oh! Hello there.", "Greeting", 0, false, Cmd(M.changeScene, "Clover/Meeting", true), Cmd(M.lockControls, "", true), Cmd(M.showHint, "0.5/Press * to talk/Talk", true)) },
             goodbyes: new[] { Say("Bye, [name]! Come back soon.", "Goodbye", end: true) },
             interruptions: new[] { Say("Oh, leaving already?", "Interruption"), Say("As I was saying...", "Resume") },
             acts: MakeAct("Clover", MakeScene("Meeting",
