@@ -129,6 +129,13 @@ public class CustomizeTests : GameTest
         Assert.Equal(coat, Part(look, "Head/Mane").color);
         Assert.Equal(coat, Part(look, "Head/Side Mane").color);
         Assert.Equal(Hsv(0.1f, 0.4f, 0.9f), look.secondaryHighlight);
+
+        // Opened again, the saved locks are applied again: unlocking still stops the sharing.
+        Do("click " + Panel + "/Done", "press Interact", "wait 0.2");
+        Unlock("Side Mane");
+        SetColor("Mane", 0.3f, 0.4f, 0.9f);
+        Assert.Equal(Hsv(0.3f, 0.4f, 0.9f), Part(look, "Head/Beard").color);
+        Assert.NotEqual(Hsv(0.3f, 0.4f, 0.9f), Part(look, "Head/Side Mane").color);
     }
 
     [Fact]
