@@ -62,8 +62,6 @@ namespace UnityEngine
             }
             return result.ToArray();
         }
-        public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
-        public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();
 
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null, false);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
@@ -111,7 +109,6 @@ namespace UnityEngine
         public bool activeSelf => activeSelfFlag;
         public bool activeInHierarchy => activeSelfFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public SceneManagement.Scene scene => SceneManagement.SceneManager.SceneFor(sceneHandle, persistent || transform.root.gameObject.persistent);
-        public bool isStatic { get; set; }
 
         public void SetActive(bool value)
         {
@@ -164,7 +161,6 @@ namespace UnityEngine
         public void SendMessage(string method, object value) => transform.SendMessage(method, value);
         public void SendMessage(string method, SendMessageOptions options) => transform.SendMessage(method, null, options);
         public void SendMessage(string method, object value, SendMessageOptions options) => transform.SendMessage(method, value, options);
-        public void BroadcastMessage(string method) { foreach (var t in transform.GetComponentsInChildren<Transform>(true)) t.SendMessage(method, null, SendMessageOptions.DontRequireReceiver); }
 
         /// <summary>Finds an active object by name, or by a "/"-separated path ("/" first: from a root).</summary>
         public static GameObject Find(string name)
@@ -271,8 +267,6 @@ namespace UnityEngine
             if (parentT == null) return;
             parentT.children.Remove(this); parentT.children.Insert(Mathf.Clamp(i, 0, parentT.children.Count), this);
         }
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public void SetParent(Transform p) => SetParent(p, true);
@@ -321,7 +315,6 @@ namespace UnityEngine
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
 
         public void Translate(Vector3 t) => Translate(t, Space.Self);
         public void Translate(Vector3 t, Space relativeTo) => position += relativeTo == Space.World ? t : TransformDirection(t);
@@ -333,7 +326,6 @@ namespace UnityEngine
             if (relativeTo == Space.Self) localRotation = localRotation * q; else rotation = q * rotation;
         }
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void LookAt(Transform t) => rotation = Quaternion.LookRotation(t.position - position);
 
         /// <summary>Finds a child by name or "/"-separated path, active or not.</summary>
         public Transform Find(string path)
@@ -348,9 +340,7 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string n) => Find(n);
         public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (var c in children.ToList()) c.SetParent(null); }
     }
 
     public enum Space { World, Self }

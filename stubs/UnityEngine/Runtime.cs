@@ -53,12 +53,6 @@ namespace UnityEngine
             string at = e.StackTrace?.Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith("at ")) ?? "";
             logHandler(LogType.Exception, $"{e.GetType().Name}: {e.Message} {at}");
         }
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void DrawLine(Vector3 a, Vector3 b) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-        public static void DrawRay(Vector3 a, Vector3 b) { }
-        public static void DrawRay(Vector3 a, Vector3 b, Color c) { }
-        public static bool isDebugBuild => true;
     }
 
     public static class Application
@@ -83,10 +77,7 @@ namespace UnityEngine
             set { dataPath = value; Directory.CreateDirectory(value); PlayerPrefs.Reload(); }
         }
         public static bool isPlaying => true;
-        public static bool isEditor => false;
         public static bool isFocused => true;
-        public static int targetFrameRate { get; set; } = -1;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         /// <summary>Set when a script asks to quit; the host ends its loop.</summary>
         public static bool quitRequested { get; private set; }
         public static event Action quitting;
@@ -94,7 +85,6 @@ namespace UnityEngine
         internal static void ResetQuit() => quitRequested = false;
     }
 
-    public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer }
 
     /// <summary>Keeps its values in playerprefs.json under the persistent data folder, written on each change.</summary>
     public static class PlayerPrefs
@@ -143,20 +133,16 @@ namespace UnityEngine
         public static Object Load(string path) => Load<Sprite>(path);
     }
 
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
-
     public static class Screen
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static bool fullScreen { get; set; } = true;
-        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
         static Resolution Res(int w, int h) => new Resolution { width = w, height = h, refreshRateRatio = new RefreshRate { numerator = 60, denominator = 1 } };
         /// <summary>The modes this stand-in's display offers, smallest first as Unity lists them.</summary>
         public static Resolution[] resolutions { get; set; } = { Res(1280, 720), Res(1600, 900), Res(1920, 1080), Res(2560, 1440) };
         public static Resolution currentResolution => Res(width, height);
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; fullScreen = mode != FullScreenMode.Windowed; }
     }
 
     public static class QualitySettings
@@ -169,12 +155,8 @@ namespace UnityEngine
     {
         public static Vector3 mousePosition { get; set; }
         public static bool GetButtonDown(string name) => false;
-        public static bool GetButton(string name) => false;
-        public static bool GetKeyDown(KeyCode k) => false;
-        public static float GetAxis(string name) => 0;
     }
 
-    public enum KeyCode { None, Space, Return, Escape, E, F, Q, Tab }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class HideInInspector : Attribute { }
@@ -184,7 +166,6 @@ namespace UnityEngine
     public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
     public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
     public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    public sealed class MinAttribute : PropertyAttribute { public MinAttribute(float min) { } }
     [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
@@ -193,9 +174,6 @@ namespace UnityEngine
         public RequireComponent(Type t) { types = new[] { t }; }
         public RequireComponent(Type t, Type t2) { types = new[] { t, t2 }; }
     }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
 
     public interface ISerializationCallbackReceiver
     {
