@@ -113,6 +113,11 @@ public class SceneryTests : GameTest
         Assert.False(share.interactable);
         Assert.Contains("hidden: UI/Disabled on Pause/Photo Menu/Tips/Tip Share", open + Do("wait 0.2"));
 
+        // With the caption button selected, Submit moves into its text field.
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(Host.Find("Photo Menu/Caption"));
+        Do("press <Keyboard>/enter");
+        Assert.Equal("Caption Field", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+
         Do("set Caption Field Sunset");
         Assert.True(share.interactable);
         Assert.Contains("audio Shutter volume 0.90 playing", Do("click Photo Menu/Take Photo", "show Photo Menu"));

@@ -60,6 +60,10 @@ namespace UnityEngine.InputSystem
             queue.Clear(); state.Clear(); swallowed.Clear(); rebinds.Clear();
         }
 
+        static readonly HashSet<string> downThisFrame = new HashSet<string>();
+        /// <summary>For the old input manager's buttons: was the control pressed in this frame's input.</summary>
+        internal static bool WasPressedThisFrame(string path) => downThisFrame.Contains(Canon(path).ToLowerInvariant());
+
         static void Enqueue(string path, Vector2 v, bool vector)
         {
             string c = Canon(path);
@@ -70,6 +74,7 @@ namespace UnityEngine.InputSystem
         /// <summary>Called by the engine at the start of every frame, before Update.</summary>
         public static void FrameUpdate()
         {
+            downThisFrame.Clear();
             foreach (var a in enabledActions.ToList())
                 if (a.enabled && a.pendingInitialCheck) { a.pendingInitialCheck = false; a.Evaluate(); }
             var changes = queue.ToList(); queue.Clear();
@@ -84,6 +89,7 @@ namespace UnityEngine.InputSystem
             if (c.value == Vector2.zero && swallowed.Remove(c.key)) return;
             if (rebinds.Count > 0 && OfferToRebinds(c)) return;
             Apply(c);
+            if (!c.vector && c.value.x >= pressPoint) downThisFrame.Add(c.key);
             string layout = LayoutOf(c.path);
             if (c.value != Vector2.zero || c.key.EndsWith("/position"))
                 foreach (var p in players.ToList()) p.DeviceUsed(layout);

@@ -151,10 +151,18 @@ namespace UnityEngine
     }
 
     /// <summary>The old input manager: the mouse position is the host's pointer; buttons are never down.</summary>
+    /// <summary>The old input manager, with Unity's default buttons read from the Input System stand-in's devices.</summary>
     public static class Input
     {
         public static Vector3 mousePosition { get; set; }
-        public static bool GetButtonDown(string name) => false;
+        static readonly Dictionary<string, string[]> buttons = new Dictionary<string, string[]>
+        {
+            ["Submit"] = new[] { "<Keyboard>/enter", "<Gamepad>/buttonSouth" },
+            ["Jump"] = new[] { "<Keyboard>/space", "<Gamepad>/buttonNorth" },
+            ["Cancel"] = new[] { "<Keyboard>/escape", "<Gamepad>/buttonEast" },
+        };
+        public static bool GetButtonDown(string name) =>
+            buttons.TryGetValue(name, out var paths) && paths.Any(InputSystem.InputSystem.WasPressedThisFrame);
     }
 
 
