@@ -176,7 +176,7 @@ public class Appearance : MonoBehaviour
             case "Tail":
                 tail.color = newColor;
                 break;
-            // Only characters that are not NonPlayer push their highlight to the General Manager.
+            // Only characters that are not NPCs push their highlight to the General Manager.
             case "Primary Highlight":
                 primaryHighlight = newColor;
                 if (identity.playerStatus != Identity.PlayerStatuses.NPC)
