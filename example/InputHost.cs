@@ -9,7 +9,7 @@ public static class InputHost
     static PlayerInput Player => PlayerInput.all.FirstOrDefault(p => p && p.isActiveAndEnabled);
 
     /// <summary>A control path as given ("&lt;Keyboard&gt;/e"), or the bound control of the player's action of that name.</summary>
-    public static string Resolve(string what)
+    static string Resolve(string what)
     {
         if (what.StartsWith("<")) return what;
         InputAction action = Player?.actions?.FindAction(what, false);

@@ -149,13 +149,6 @@ namespace UnityEngine
             return found;
         }
 
-        /// <summary>Sends a message to every script on a GameObject.</summary>
-        public static void Send(GameObject go, string name, object arg = null)
-        {
-            foreach (var c in go.components.ToList())
-                if (c is MonoBehaviour mb && mb.isActiveAndEnabled) Call(mb, name, arg);
-        }
-
         // ----- frames -----
         public static void Frame() => Frame(frameTime);
         public static void Frame(float dt)

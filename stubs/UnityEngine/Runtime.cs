@@ -80,8 +80,7 @@ namespace UnityEngine
         public static bool isFocused => true;
         /// <summary>Set when a script asks to quit; the host ends its loop.</summary>
         public static bool quitRequested { get; private set; }
-        public static event Action quitting;
-        public static void Quit() { quitRequested = true; quitting?.Invoke(); }
+        public static void Quit() { quitRequested = true; }
         internal static void ResetQuit() => quitRequested = false;
     }
 
