@@ -69,7 +69,7 @@ public class Host
                                  "aim X Y                         point the stick/mouse for the reply wheel\n" +
                                  "wait SECONDS                    let time pass\n" +
                                  "click PATH                      click a Button or Toggle, or open a Dropdown\n" +
-                                 "set PATH VALUE                  set a Slider, InputField or Dropdown\n" +
+                                 "set PATH VALUE                  set a Slider, InputField or Dropdown (\"\" for an empty text)\n" +
                                  "show PATH                       an object's state, position and texts\n" +
                                  "scene NAME                      load a scene\n" +
                                  "quit                            leave");
@@ -87,7 +87,7 @@ public class Host
             case "aim": InputHost.Aim(new Vector2(Float(a[0]), Float(a[1]))); Engine.Frame(); break;
             case "wait": Engine.Run(Float(a[0])); break;
             case "click": Click(Path(a)); break;
-            case "set": Set(Path(a.Take(a.Length - 1).ToArray()), a[^1]); break;
+            case "set": Set(Path(a.Take(a.Length - 1).ToArray()), a[^1] == "\"\"" ? "" : a[^1]); break;
             case "show": Show(Path(a)); break;
             case "scene": SceneManager.LoadScene(string.Join(" ", a)); Engine.Frame(); break;
             case "quit": Application.Quit(); break;
@@ -130,6 +130,12 @@ public class Host
 
     void Click(GameObject go)
     {
+        // As the event system does, a hidden or greyed-out Button or Toggle takes no click.
+        if (((Selectable)go.GetComponent<Toggle>() ?? go.GetComponent<Button>()) is Selectable c && !(c.IsActive() && c.IsInteractable()))
+        {
+            output.WriteLine($"? '{go.name}' is {(go.activeInHierarchy ? "greyed out" : "hidden")}: the click does nothing");
+            return;
+        }
         // As the UI's event system does, a listener's exception is logged and play goes on.
         try
         {

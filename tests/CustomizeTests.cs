@@ -177,15 +177,10 @@ public class CustomizeTests : GameTest
         Open();
         var icon = Find<Image>(Panel + "/Identity/Gender");
         Assert.Equal("Sprites/UI/Female", icon.sprite?.name);
-        var name = Find<TMPro.TMP_InputField>(Panel + "/Identity/Name");
-        Do("set " + Panel + "/Identity/Last Name Hollow");
-        name.text = "";
-        name.onEndEdit.Invoke("");
+        Do("set " + Panel + "/Identity/Last Name Hollow", "set " + Panel + "/Identity/Name \"\"");
         Assert.Equal("Wanderer", player.characterName);
         Assert.Equal("Wanderer Hollow", player.name);
-        var last = Find<TMPro.TMP_InputField>(Panel + "/Identity/Last Name");
-        last.text = "";
-        last.onEndEdit.Invoke("");
+        Do("set " + Panel + "/Identity/Last Name \"\"");
         Assert.Equal("Wanderer", player.name);
         Do("click " + Panel + "/Identity/Gender");
         Assert.True(player.isMale);

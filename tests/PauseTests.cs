@@ -58,7 +58,7 @@ public class PauseTests : GameTest
         Assert.Equal(1600, Screen.width);
         Assert.Equal(-6f, Db("Master"), 1);
 
-        Do("press Pause", "click Main Panel/Settings", "click Instant Text", "press Pause");
+        Do("press Pause", "click Main Panel/Settings", "click Section", "click Item 0: Dialogue", "click Instant Text", "press Pause");
         Assert.Equal(new[] { 7f, 7f }, Speeds); // speed 3: a wait of 10 - 3 per letter
         Do("move 1 0 1");
         Assert.True(Find<Transform>("Player").position.x > 1);

@@ -145,7 +145,7 @@ public class SaveTests : GameTest
         StartGoalWithBasket();
         Do("wait 0.1");
 
-        string reset = Do("click Factory Reset");
+        string reset = Do("press Pause", "click Main Panel/Settings", "click Factory Reset");
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         Assert.Contains("[log] You have deleted all data assosiated with the realm", reset);
         Assert.Contains("deleted: Default Realm/Object State List.pon", reset);

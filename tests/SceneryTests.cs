@@ -107,11 +107,13 @@ public class SceneryTests : GameTest
     {
         Start();
         var share = At<Button>("Photo Menu/Share");
+        Assert.Contains("'Take Photo' is hidden", Do("click Photo Menu/Take Photo"));
         string open = ToLookout();
         Assert.Contains("shown: UI/Disabled on Pause/Photo Menu", open);
         Assert.Equal(0f, At<AudioSource>("Orchard/Brook").volume); // muted at once
         Assert.False(share.interactable);
         Assert.Contains("hidden: UI/Disabled on Pause/Photo Menu/Tips/Tip Share", open + Do("wait 0.2"));
+        Assert.DoesNotContain("Shutter", Do("click Photo Menu/Take Photo", "show Photo Menu"));
 
         // With the caption button selected, Submit moves into its text field.
         UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(Host.Find("Photo Menu/Caption"));
