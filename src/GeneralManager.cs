@@ -94,6 +94,7 @@ public class GeneralManager : MonoBehaviour
         {
             highlightColor = allHighlights[PlayerPrefs.GetInt("Highlight Color") - 1]; // Plus or minus one depending on where your new highlights are going to sit
         }
+        highlightDropdown.SetupItems(); // the dropdown and the outlines show the stored choice
 
         // Find dialogue speed
         dialogueSpeed = PlayerPrefs.GetInt("Dialogue Text Speed", 8);

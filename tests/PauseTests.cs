@@ -121,7 +121,7 @@ public class PauseTests : GameTest
     public void ResetOneCategory()
     {
         Start();
-        Do("press Pause", "click Main Panel/Settings", "set Text Speed 2", "click Instant Text", "set Highlight 3",
+        Do("press Pause", "click Main Panel/Settings", "set Text Speed 2", "click Instant Text", "click Section", "click Item 1: Highlights", "set Highlight 3",
            "set Menu Select 2", "click Fullscreen", "set Menu Select 3", "set Music Volume 0.25");
         string warned = Do("click Reset Defaults");
         Assert.Contains("You are about to reset all Audio settings back to their original values.", warned);
@@ -138,7 +138,9 @@ public class PauseTests : GameTest
         Assert.False(Find<Toggle>("Instant Text").isOn);
         Assert.Equal(new[] { 2f, 2f }, Speeds);
         Assert.Equal(General.playerHighlight, General.highlightColor);
-        Assert.False(PlayerPrefs.HasKey("Highlight Color"));
+        Assert.Equal(0, Find<TMP_Dropdown>("Highlight").value); // the dropdown and the outlines follow
+        Assert.Contains($"colour {General.playerHighlight}", Do("show Highlight"));
+        Assert.Equal(General.playerHighlight, General.outlineMaterials[0].color);
         Assert.False(Screen.fullScreen);
         NoPauseErrors();
     }
