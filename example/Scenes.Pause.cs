@@ -1,6 +1,6 @@
 // The pause menu's part of the main scene: the main panel's buttons, the settings panel (PMSettings) with its
 // tabs General / Controls / Visual / Audio, the tab slider, the section dropdown, the reset buttons and the
-// warning pop-ups, the highlight dropdown, the display settings, the mixer's channel sliders and the music.
+// warning pop-ups, the display settings, the mixer's channel sliders and the music.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -27,22 +27,11 @@ public static partial class Scenes
         back.onClick.AddListener(() => pm.ChangeScreens(0));
 
         // General: the dialogue sub-panel (the base's controls; Skip Player Responses is wired by the dialogue part)
-        // and the highlight sub-panel.
+        // and the highlight sub-panel (the base's).
         var general = settings.Find("General");
         gm.textSpeedSlider.onValueChanged.AddListener(gm.AdjustDialogueSpeed);
         gm.textSpeedField.onEndEdit.AddListener(_ => gm.AdjustDialogueSpeed(12345)); // 12345: read the field
         gm.displayInstantToggle.onValueChanged.AddListener(gm.ToggleInstantDialogue);
-        var highlights = UIObj("Highlights", general);
-        highlights.SetActive(false);
-        var hd = Dropdown("Highlight", highlights.transform, out var hItem);
-        Add<Image>(hItem.gameObject);
-        Add<Image>(UIObj("Checkmark", hItem.transform));
-        Add<Image>(UIObj("Player Marker", hItem.transform), i => i.enabled = false); // the 3rd Image: on for option 0
-        Add<Image>(hd.gameObject);
-        var lh = Add<ListHighlights>(hd.gameObject, l => l.GM = gm);
-        Add<ListHighlightsReceiver>(hd.template.gameObject, r => r.parentScript = lh);
-        hd.onValueChanged.AddListener(_ => lh.UpdateCurrentHighlight());
-        gm.highlightDropdown = lh;
 
         // Visual: fullscreen, resolution, VSync.
         var visual = UIObj("Visual", settings);
@@ -96,7 +85,7 @@ public static partial class Scenes
             h.arrow = Add<Image>(UIObj("Arrow", section.transform));
             h.activeSubMenu = new List<int> { 0, 0, 0, 0 };
             h.menuLinkList = tabs.Select(t => t == general
-                ? new DropdownItemList { menuLinks = new List<string> { "Dialogue", "Highlights" }, menuPanels = new List<Transform> { general.Find("Dialogue"), highlights.transform } }
+                ? new DropdownItemList { menuLinks = new List<string> { "Dialogue", "Highlights" }, menuPanels = new List<Transform> { general.Find("Dialogue"), general.Find("Highlights") } }
                 : new DropdownItemList { menuLinks = new List<string> { t.name }, menuPanels = new List<Transform> { t } }).ToList();
         });
         var select = Slider("Menu Select", settings, 0, tabs.Length - 1, true);

@@ -117,7 +117,7 @@ public static partial class Scenes
         var settings = UIObj("Settings", ui);
         settings.SetActive(false);
         var general = UIObj("Dialogue", UIObj("General", settings.transform).transform);
-        Add<GeneralManager>(Obj("General Manager"), g =>
+        var gm = Add<GeneralManager>(Obj("General Manager"), g =>
         {
             g.dialogueSpeed = 8;
             g.textSpeedSlider = Slider("Text Speed", general.transform, 1, 9, true);
@@ -129,6 +129,18 @@ public static partial class Scenes
             g.allHighlights = new List<Color> { new Color(0.98f, 0.36f, 0.73f), new Color(0.3f, 0.7f, 1f), new Color(1f, 0.85f, 0.3f) };
             g.playerHighlight = new Color(0.98f, 0.36f, 0.73f);
         });
+        // The highlight sub-panel: the dropdown of outline colours, in every scene with the settings.
+        var highlights = UIObj("Highlights", general.transform.parent);
+        highlights.SetActive(false);
+        var hd = Dropdown("Highlight", highlights.transform, out var hItem);
+        Add<Image>(hItem.gameObject);
+        Add<Image>(UIObj("Checkmark", hItem.transform));
+        Add<Image>(UIObj("Player Marker", hItem.transform), i => i.enabled = false); // the 3rd Image: on for option 0
+        Add<Image>(hd.gameObject);
+        var lh = Add<ListHighlights>(hd.gameObject, l => l.GM = gm);
+        Add<ListHighlightsReceiver>(hd.template.gameObject, r => r.parentScript = lh);
+        hd.onValueChanged.AddListener(_ => lh.UpdateCurrentHighlight());
+        gm.highlightDropdown = lh;
         return settings.transform;
     }
 
