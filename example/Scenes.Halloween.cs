@@ -90,9 +90,11 @@ public static partial class Scenes
 
         Add<ManticoreBullshit>(Obj("Manticore", null, 8, 0), m => { m.thisAnimator = Add<Animator>(m.gameObject); m.animSpeedMultiplier = 10; });
 
-        // The HUD (hidden until the first scare), the poster with the best score, and the count-in.
+        // The HUD (hidden until the first scare; the pause does not hide it), the poster with the best score, and the count-in.
         var screen = ui.transform.Find("Disabled on Pause");
-        var hud = UIObj("HUD", screen);
+        var hud = UIObj("HUD", ui.transform);
+        // Ponies come while paused too: the dialogue UI their DialogueHandler finds stays out of what the pause hides.
+        screen.Find("Dialogue UI").SetParent(ui.transform, false);
         hud.SetActive(false);
         var rush = Slider("Sugar Rush", hud.transform, 0, 1);
         Add<Image>(UIObj("Background", rush.transform));

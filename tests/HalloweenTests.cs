@@ -33,12 +33,12 @@ public class HalloweenTests : GameTest
         Assert.Single(Ponies); // the count-in brings the first pony
 
         shown = Scare(Ponies[0]);
-        Assert.Contains("shown: UI/Disabled on Pause/HUD", shown);
-        Assert.Contains("\"UI/Disabled on Pause/HUD/Candy\": 5", shown);
+        Assert.Contains("shown: UI/HUD", shown);
+        Assert.Contains("\"UI/HUD/Candy\": 5", shown);
         Do("wait 6");
         Assert.Equal(2, Ponies.Count); // two more came at 3 s and 5 s
         shown = Scare(Ponies[0]);
-        Assert.Contains("\"UI/Disabled on Pause/HUD/Candy\": 10", shown);
+        Assert.Contains("\"UI/HUD/Candy\": 10", shown);
 
         // A spook with no pony in reach gives nothing.
         Player.position = Vector3.zero;
@@ -60,6 +60,20 @@ public class HalloweenTests : GameTest
         Engine.Reset();
         Start("Halloween");
         Assert.Equal("10", Find<TMPro.TMP_Text>("Poster/Best").text);
+    }
+
+    [Fact]
+    public void ARoundPausedToItsEndStillEndsWithThePosterAndTheBest()
+    {
+        Start("Halloween");
+        Do("wait 4");
+        Scare(Ponies[0]);
+        Do("press Pause", "wait 67", "press Pause"); // the timer starts 7 s after the first scare
+        Assert.DoesNotContain("[exception]", Output.ToString());
+        Assert.True(Host.Find("Poster").activeInHierarchy);
+        Assert.Equal(5, PlayerPrefs.GetInt(RecordKey));
+        Do("wait 8");
+        Assert.Single(Ponies);
     }
 
     [Fact]
