@@ -177,7 +177,7 @@ public static partial class Scenes
         Add<Image>(UIObj("Device Icon", device.transform));
         Label("Device Name", device.transform);
         var input = player.GetComponent<PlayerInput>();
-        Add<InputManager>(Obj("Input Manager"), m =>
+        var manager = Add<InputManager>(Obj("Input Manager"), m =>
         {
             m.player = player.transform;
             m.playerInput = input;
@@ -189,6 +189,9 @@ public static partial class Scenes
             m.menuAltNav = InputActionReference.Create(input.actions["UI/Navigate"]);
             m.radialDeadzone = 0.1f;
         });
+        manager.buttonHoldSlider.onValueChanged.AddListener(manager.AdjustButtonHoldTime);
+        manager.inputField.onEndEdit.AddListener(_ => manager.AdjustButtonHoldTime(12345)); // 12345: read the field
+        manager.holdToRespondToggle.onValueChanged.AddListener(manager.ToggleMustHoldToRespond);
     }
 
     // ----- characters -----

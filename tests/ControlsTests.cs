@@ -67,6 +67,23 @@ public class ControlsTests : GameTest
     }
 
     [Fact]
+    public void HoldTimeAndMenusStayOpenAreSetFromTheTabAndKeptAfterRestart()
+    {
+        Start("Main");
+        OpenControls();
+        Assert.Contains("Hold Time Field/Text\": 0.60", Do("set Controls/Hold Time 0.6"));
+        Do("set Controls/Hold Time Field 0.45", "click Controls/Menus Stay Open");
+        Assert.True(Player().GetComponent<DialogueController>().mustHold);
+
+        Engine.Reset();
+        Application.persistentDataPath = SaveFolder;
+        Start("Main");
+        OpenControls();
+        Assert.Equal(0.45f, Find<Slider>("Controls/Hold Time").value, 3);
+        Assert.False(Find<Toggle>("Controls/Menus Stay Open").isOn);
+    }
+
+    [Fact]
     public void AimAngleFollowsTheMouseOrTheStickOutsideTheDeadzone()
     {
         Start("Main");
