@@ -84,6 +84,15 @@ public class ControlsTests : GameTest
     }
 
     [Fact]
+    public void APromptShowsTheNewKeyAsSoonAsItsActionIsRebound()
+    {
+        Start("Main");
+        OpenControls();
+        Rebind("Talk", "<Keyboard>/t");
+        Assert.Equal("T", Find<TMP_Text>("Clover/Prompt/Talk Key/Key").text);
+    }
+
+    [Fact]
     public void AimAngleFollowsTheMouseOrTheStickOutsideTheDeadzone()
     {
         Start("Main");

@@ -174,6 +174,7 @@ namespace UnityEngine.InputSystem
         {
             var b = m_Bindings[index]; b.overridePath = path; m_Bindings[index] = b;
             if (enabled) Evaluate();
+            m_Map?.m_Asset?.overridesChanged?.Invoke();
         }
 
         internal void SetParameter(int index, string name, float v)
@@ -369,6 +370,8 @@ namespace UnityEngine.InputSystem
         internal readonly List<InputActionMap> m_Maps = new List<InputActionMap>();
         readonly List<InputControlScheme> m_Schemes = new List<InputControlScheme>();
         InputBinding? m_Mask;
+        // A binding override of one of its actions was applied or removed (PlayerInput listens).
+        internal Action overridesChanged;
 
         public IReadOnlyList<InputActionMap> actionMaps => m_Maps;
         public IReadOnlyList<InputControlScheme> controlSchemes => m_Schemes;

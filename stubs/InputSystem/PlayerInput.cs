@@ -8,7 +8,8 @@ namespace UnityEngine.InputSystem
     /// <summary>
     /// Owns an action asset for one player: enables one action map at a time, masks the bindings to the
     /// current control scheme and switches scheme to the device the host last used. Handlers are reached
-    /// through onActionTriggered (every started/performed/canceled of its asset) and onControlsChanged.
+    /// through onActionTriggered (every started/performed/canceled of its asset) and onControlsChanged
+    /// (a scheme switch, or a binding override of its actions applied or removed).
     /// </summary>
     public class PlayerInput : MonoBehaviour
     {
@@ -81,6 +82,7 @@ namespace UnityEngine.InputSystem
             if (!InputSystem.players.Contains(this)) InputSystem.players.Add(this);
             if (m_Actions == null) return;
             foreach (var m in m_Actions.actionMaps) m.actionTriggered += Relay;
+            m_Actions.overridesChanged += ControlsChanged;
             if (m_Scheme == null || m_Actions.FindControlScheme(m_Scheme) == null)
                 m_Scheme = m_Actions.FindControlScheme(m_DefaultControlScheme ?? "")?.name ?? m_Actions.controlSchemes.Select(s => s.name).FirstOrDefault();
             ApplyMask();
@@ -96,11 +98,15 @@ namespace UnityEngine.InputSystem
             {
                 currentActionMap?.Disable();
                 foreach (var m in m_Actions.actionMaps) m.actionTriggered -= Relay;
+                m_Actions.overridesChanged -= ControlsChanged;
             }
             InputSystem.players.Remove(this);
         }
 
         void Relay(InputAction.CallbackContext context) => InputSystem.SafeInvoke(onActionTriggered, context);
+
+        // An override of its actions applied, loaded or removed changes the controls they are bound to.
+        void ControlsChanged() => InputSystem.SafeInvoke(onControlsChanged, this);
 
         void ApplyMask()
         {
