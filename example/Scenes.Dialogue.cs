@@ -39,7 +39,7 @@ public static partial class Scenes
                     Reply("I love it here!", 1), Reply("Not really.", 2)),
                 Say("Me too! We'll get along fine.", null, 3, false, Cmd(M.modifyRelationship, "+5")),
                 Say("Oh. Suit yourself.", null, 3, false, Cmd(M.modifyRelationship, "-5")),
-                Say("Well, back to my flowers. See you, [name]!", end: true))));
+                Say("Well, back to my flowers. See you, [name]!", null, 0, true, Cmd(M.showHint, "1/Juniper lives to the west. Go and say hello!", true)))));
 
         var juniper = Pony("Juniper", Identity.PlayerStatuses.NPC, -6, 0);
         Talker(juniper,
