@@ -124,7 +124,7 @@ public class DialogueTests : GameTest
     public void SkipPlayerResponsesSkipsOnlyThePlayersLines()
     {
         Start("Main");
-        Do("click Skip Player Responses");
+        Do("press Pause", "click Main Panel/Settings", "click Skip Player Responses", "press Pause");
         Assert.Equal(1, PlayerPrefs.GetInt("Skip Player Responses"));
         ToQuestion(started: true);
         string answer = Do("aim 0 -1", "hold Talk 0.5", "press Talk", "wait 2");
