@@ -190,8 +190,9 @@ public static partial class Scenes
         foreach (var pony in new[] { player, GameObject.Find("Clover") })
         {
             var eyeTrack = pony.GetComponent<EyeTrack>();
-            eyeTrack.forward = new Vector2(0.05f, 0); eyeTrack.back = new Vector2(-0.05f, 0); eyeTrack.up = new Vector2(0, 0.05f); eyeTrack.down = new Vector2(0, -0.05f);
-            eyeTrack.upForward = new Vector2(0.04f, 0.04f); eyeTrack.upBack = new Vector2(-0.04f, 0.04f); eyeTrack.downForward = new Vector2(0.04f, -0.04f); eyeTrack.downBack = new Vector2(-0.04f, -0.04f);
+            // The art faces left (turned 180 about y it faces right), so forward is local -x.
+            eyeTrack.forward = new Vector2(-0.05f, 0); eyeTrack.back = new Vector2(0.05f, 0); eyeTrack.up = new Vector2(0, 0.05f); eyeTrack.down = new Vector2(0, -0.05f);
+            eyeTrack.upForward = new Vector2(-0.04f, 0.04f); eyeTrack.upBack = new Vector2(0.04f, 0.04f); eyeTrack.downForward = new Vector2(-0.04f, -0.04f); eyeTrack.downBack = new Vector2(0.04f, -0.04f);
             var eye = eyeTrack.iris.parent.gameObject;
             Add<Animator>(eye);
             Add<Blinking>(eye);
