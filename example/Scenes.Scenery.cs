@@ -187,12 +187,16 @@ public static partial class Scenes
         Add<SelectSafety>(pause.gameObject, s => { s.thisActionsWillTrigger = InputActionReference.Create(input.actions["UI/Navigate"]); s.thisButtonWillBeSelected = pause.Find("Main Panel/Resume").GetComponent<Button>(); });
 
         // ----- the ponies' eyes: they blink, emote and follow what they look at -----
-        foreach (var pony in new[] { player, GameObject.Find("Clover") })
+        void Offsets(EyeTrack eyeTrack)
         {
-            var eyeTrack = pony.GetComponent<EyeTrack>();
             // The art faces left (turned 180 about y it faces right), so forward is local -x.
             eyeTrack.forward = new Vector2(-0.05f, 0); eyeTrack.back = new Vector2(0.05f, 0); eyeTrack.up = new Vector2(0, 0.05f); eyeTrack.down = new Vector2(0, -0.05f);
             eyeTrack.upForward = new Vector2(-0.04f, 0.04f); eyeTrack.upBack = new Vector2(0.04f, 0.04f); eyeTrack.downForward = new Vector2(-0.04f, -0.04f); eyeTrack.downBack = new Vector2(0.04f, -0.04f);
+        }
+        foreach (var pony in new[] { player, GameObject.Find("Clover") })
+        {
+            var eyeTrack = pony.GetComponent<EyeTrack>();
+            Offsets(eyeTrack);
             var eye = eyeTrack.iris.parent.gameObject;
             Add<Animator>(eye);
             Add<Blinking>(eye);
@@ -200,6 +204,15 @@ public static partial class Scenes
             Add<AnimatorParamSave>(eye, p => p.boolName = "Elated");
             Add<EyelidClips>(eye);
         }
+        // The mirror's reflection blinks when the player does, and its iris makes each move the player's makes.
+        var reflection = GameObject.Find("Player Reflection");
+        var mirrorEyes = Add<EyeTrack>(reflection, e => e.iris = reflection.transform.Find("Animator Container/Body/Head/Eye/Iris"));
+        Offsets(mirrorEyes);
+        var mirrorEye = mirrorEyes.iris.parent.gameObject;
+        Add<Animator>(mirrorEye);
+        player.GetComponentInChildren<Blinking>().referenceBlinkCopy = Add<Blinking>(mirrorEye);
+        Add<EyelidClips>(mirrorEye);
+        player.GetComponent<EyeTrack>().reflectionCopy = mirrorEyes;
         GameObject.Find("Clover").GetComponent<EyeTrack>().trackedObject = player.transform;
         var playerEyes = player.GetComponentInChildren<EyeEmote>();
         Zone("Flower Bed", orchard, -2, -2, 1, () => playerEyes.ChangeEyeEmote("Elated"), () => playerEyes.ChangeEyeEmote("Reset"));
