@@ -93,7 +93,7 @@ public static partial class Scenes
         var npc = GameObject.Find("Clover");
         if (npc != null)
         {
-            var key = UIObj("Talk Key", npc.transform.Find("Prompt"));
+            var key = UIObj("Talk Key", npc.transform.Find("Prompt/Bubble"));
             Label("Key", key.transform);
             Add<FlexibleIconPrompt>(key, f => f.actionReference = InputActionReference.Create(actions["Player/Talk"]));
         }

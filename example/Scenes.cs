@@ -242,8 +242,13 @@ public static partial class Scenes
         });
         Add<QuestLog>(go);
 
+        // The talk prompt: its clips show and hide the bubble as PromptRevealer sets Reveal and Hide.
         var prompt = Obj("Prompt", go.transform, 0, 1.2f);
-        Add<Animator>(prompt);
+        var promptAnim = Add<Animator>(prompt);
+        var bubble = UIObj("Bubble", prompt.transform);
+        bubble.SetActive(false);
+        Clip(promptAnim, "Reveal", on => { if (on) bubble.SetActive(true); });
+        Clip(promptAnim, "Hide", on => { if (on) bubble.SetActive(false); });
         var revealer = Add<PromptRevealer>(prompt, p => p.revealDistance = 4);
         Add<DialogueHandler>(go, d =>
         {

@@ -152,7 +152,8 @@ public class ControlsTests : GameTest
         Assert.Equal(16, Row("Menu Up").bindingIndex); // 2 + joystickOffset 14
         Do("press <Keyboard>/k");
         Assert.Equal("[Mouse Position]", Key("Reply Wheel"));
-        Assert.Contains("\"Clover/Prompt/Talk Key/Key\": A", Do("press <Gamepad>/leftStickPress"));
+        Do("press <Gamepad>/leftStickPress");
+        Assert.Equal("A", Find<TMPro.TMP_Text>("Clover/Prompt/Bubble/Talk Key/Key").text);
     }
 
     HintManager Hint => Find<HintManager>("Disabled on Pause/Hint Display");
