@@ -101,7 +101,7 @@ public static partial class Scenes
         Label("Key", icon.transform);
         Clip(promptAnim, "Reveal", on => { if (on) bubble.SetActive(true); });
         Clip(promptAnim, "Hide", on => { if (on) bubble.SetActive(false); });
-        Clip(promptAnim, "Button Reveal", on => { if (on) icon.gameObject.SetActive(true); });
+        Clip(promptAnim, "Button Reveal", on => { if (on) { bubble.SetActive(true); icon.gameObject.SetActive(true); } });
         Clip(promptAnim, "Button Hide", on => { if (on) icon.gameObject.SetActive(false); });
         var boardUI = UIObj("Notice Board", GameObject.Find("UI").transform.Find("Disabled on Pause"));
         var uiAnim = Add<Animator>(boardUI);
