@@ -253,7 +253,8 @@ public class MovementTests : GameTest
         for (int i = 0; i < 600; i++)
         {
             Do("wait 0.02");
-            var at = Engine.AllObjects().FirstOrDefault(m => m.name == "Wandering Pony's Stage Mark" && Vector2.Distance(m.transform.position, pony.position) < 0.12f);
+            // The nearest mark: a new one may fall close by an old one.
+            var at = Engine.AllObjects().OrderBy(m => Vector2.Distance(m.transform.position, pony.position)).FirstOrDefault(m => m.name == "Wandering Pony's Stage Mark" && Vector2.Distance(m.transform.position, pony.position) < 0.12f);
             if (at != null && (visits.Count == 0 || visits[^1] != at)) visits.Add(at);
             Assert.True(Vector2.Distance(pony.position, start) < 2.5f);
         }
