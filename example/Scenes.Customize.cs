@@ -23,7 +23,9 @@ public static partial class Scenes
         look.maneID = look.sideManeID = look.tailID = look.lashesID = 1;
         string[] lockedTo = { "", "", "", "Mane", "Mane", "Mane", "Mane", "Mane", "Coat" };
         look.colorLocks = ColorParts.Select((p, i) => new SuperDictionary { variableName = p, variableData = lockedTo[i] }).ToList();
-        GameObject.Find("Audio Manager").GetComponent<VoicePackList>().voicePacks.Add(new VoicePack { voiceID = 1, pronounciations = new List<charPronounciation>() });
+        // Voice 1 says each letter with a sound of its own (blank placeholder clips named by their letter).
+        var letters = "abcdefghijklmnopqrstuvwxyz".Select(c => new charPronounciation { character = c, pronounciation = new Sound { name = c.ToString(), clip = AudioClip.Create(c.ToString(), 2205, 1, 44100, false), volume = 0.5f, pitch = 1 } });
+        GameObject.Find("Audio Manager").GetComponent<VoicePackList>().voicePacks.Add(new VoicePack { voiceID = 1, pronounciations = letters.ToList() });
 
         // The prefab's sprites are tinted as its Appearance colours say (the editor shows them so).
         Tint(player.transform.Find("Animator Container/Body"), look);
