@@ -35,13 +35,10 @@ public static partial class Scenes
         // The player's other handlers: pick up, use, sit; the held item sits in the mouth.
         var container = player.transform.Find("Animator Container");
         var anim = container.GetComponent<Animator>();
-        var hold = Obj("Held Item", container.Find("Body/Head"), -0.4f, -0.2f);
+        var hold = container.Find("Body/Head/Held Item").gameObject;
         var holdAnim = Add<Animator>(hold);
         var itemRef = Add<ItemReference>(hold);
         Add<ObjectReposition>(hold, o => o.resetToZero = true);
-        var acts = player.GetComponent<ActivityHandler>();
-        acts.heldObjectContainer = hold.transform;
-        acts.eyeTrack = player.GetComponent<EyeTrack>();
         var pickup = Add<Pickup>(player, p => { p.objectHold = hold.transform; p.ponAnimator = anim; p.itemReference = itemRef; });
         var pickupInput = Add<PickupController>(player);
         Add<UseHeldItem>(player, u => { u.playerAnimator = anim; u.heldItemAnimator = holdAnim; u.itemContainer = hold.transform; });

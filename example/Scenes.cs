@@ -220,7 +220,9 @@ public static partial class Scenes
         var eyes = Add<EyeTrack>(go, e => e.iris = iris);
         var movement = Add<Movement>(go, m => { m.playerAnimator = animator; m.colliders = colliders.transform; m.eyeTrack = eyes; m.speed = 40; });
         eyes.movement = movement;
-        Add<ActivityHandler>(go);
+        // The held-object container in the mouth, whose item's animator ActivityHandler sets (a book while reading).
+        var hold = Obj("Held Item", head, -0.4f, -0.2f);
+        Add<ActivityHandler>(go, a => { a.heldObjectContainer = hold.transform; a.eyeTrack = eyes; });
         Add<SmallTalk>(go, s =>
         {
             s.introductions = s.greetings = s.goodbyes = s.interruptions = s.hesitations = new Line[0];
