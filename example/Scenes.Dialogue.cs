@@ -52,6 +52,9 @@ public static partial class Scenes
                 Say("Then any friend of Clover's is a friend of mine.", null, 2, false, Cmd(M.modifyRelationship, "=5")),
                 Say("Off you trot, then.", end: true))));
         GameObject.Find("Scene Initializer").GetComponent<SceneInitializer>().charactersAlreadyInScene.Add(juniper.transform);
+        // When idle she sits on the bench with her book and reads (QuestList runs her InvisibleBehaviour once a quest is saved).
+        juniper.GetComponent<InvisibleBehaviour>().favoriteSpots[0] = new InvisBehavFavoriteSpot { spotLocation = Obj("Juniper's Bench", null, -4, -2).transform, stance = InvisBehavFavoriteSpot.stances.sitting };
+        Add<Animator>(Obj("Book", juniper.GetComponent<ActivityHandler>().heldObjectContainer));
     }
 
     // ----- dialogue builders (shared with the quest lines) -----

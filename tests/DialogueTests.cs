@@ -159,4 +159,22 @@ public class DialogueTests : GameTest
             Assert.Equal(npc == "Clover" ? clover : juniper, Rel("Player", npc).character);
         }
     }
+
+    [Fact]
+    public void AnIdleReaderStopsReadingWhileSheTalksAndReadsOnAfter()
+    {
+        Start("Main");
+        Find<QuestLog>("Bramble").GiveQuest(Scenes.LanternQuest, Find<QuestLog>("Player"));
+        Start("Main");  // with a quest saved, idle Juniper goes to her bench and reads
+        var juniper = Find<Animator>("Juniper/Animator Container");
+        Assert.True(juniper.GetBool("Is Sitting") && juniper.GetBool("Is Reading"));
+        Find<Transform>("Player").position = new Vector3(-3, -2);
+        Do("wait 0.3", "press Talk", "wait 2", "press Talk", "wait 2");
+        Assert.False(juniper.GetBool("Is Reading"));
+        Assert.True(juniper.GetBool("Is Sitting"));
+        Assert.Contains("Sorry, got to run!", Do("press Talk", "wait 3", "aim 0 1", "hold Talk 0.5", "press Talk", "wait 2"));
+        Do("press Talk", "wait 2");
+        Assert.Null(H("Juniper").chatPartner);
+        Assert.True(juniper.GetBool("Is Reading"));
+    }
 }
