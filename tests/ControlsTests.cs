@@ -89,7 +89,7 @@ public class ControlsTests : GameTest
         Start("Main");
         OpenControls();
         Rebind("Talk", "<Keyboard>/t");
-        Assert.Equal("T", Find<TMP_Text>("Clover/Prompt/Talk Key/Key").text);
+        Assert.Equal("T", Find<TMP_Text>("Clover/Prompt/Bubble/Talk Key/Key").text);
     }
 
     [Fact]
