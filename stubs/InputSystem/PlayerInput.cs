@@ -105,7 +105,7 @@ namespace UnityEngine.InputSystem
 
         void Relay(InputAction.CallbackContext context) => InputSystem.SafeInvoke(onActionTriggered, context);
 
-        // An override of its actions applied, loaded or removed changes the controls they are bound to.
+        // A scheme switch, or an override of its actions applied, loaded or removed, changes the controls they are bound to.
         void ControlsChanged() => InputSystem.SafeInvoke(onControlsChanged, this);
 
         void ApplyMask()
@@ -120,7 +120,7 @@ namespace UnityEngine.InputSystem
             if (m_Scheme == scheme) return;
             m_Scheme = scheme;
             ApplyMask();
-            InputSystem.SafeInvoke(onControlsChanged, this);
+            ControlsChanged();
             m_Actions?.Reevaluate();
         }
 
