@@ -1,9 +1,35 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using UnityEngine;
 
 public static class SaveSystem
 {
+    // Only the types the save records are made of are read back, so a save file that was edited
+    // to hold any other type is refused before that type is built.
+    static readonly Dictionary<string, Type> saveTypes = new Type[]
+    {
+        typeof(CharacterListData), typeof(List<CharacterData>), typeof(CharacterData), typeof(CharacterData.PlayerStatuses),
+        typeof(List<SuperDictionary>), typeof(SuperDictionary),
+        typeof(RelationshipListData), typeof(List<RelationData>), typeof(RelationData), typeof(RelationData.relationshipTiers),
+        typeof(QuestListData), typeof(List<QuestData>), typeof(QuestData), typeof(QuestData.behaviourBlockers), typeof(QuestData.questStatuses),
+        typeof(List<QuestGoalData>), typeof(QuestGoalData), typeof(QuestGoalData.GoalStatuses), typeof(QuestGoalData.ObjectiveTypes),
+        typeof(ObjectListData), typeof(List<ObjectStateData>), typeof(ObjectStateData)
+    }.ToDictionary(type => type.FullName);
+
+    class SaveBinder : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            if (saveTypes.TryGetValue(typeName, out Type type))
+                return type;
+            throw new SerializationException("A save file may not hold " + typeName);
+        }
+    }
+
     #region CHARACTER LIST SAVE/LOAD
     public static void SaveCharacterList(CharacterListData charList)
     {
@@ -16,7 +42,7 @@ public static class SaveSystem
             Directory.CreateDirectory(Application.persistentDataPath + "/" + charList.realmName);
         }
 
-        FileStream stream = new FileStream(path, FileMode.Create);
+        using FileStream stream = new FileStream(path, FileMode.Create);
         formatter.Serialize(stream, charList);
         stream.Close();
     }
@@ -26,8 +52,8 @@ public static class SaveSystem
         string path = Application.persistentDataPath + "/" + realmName + "/Character List.pon";
         if (File.Exists(path))
         {
-            FileStream stream = new FileStream(path, FileMode.Open);
-            CharacterListData relationshipList = new BinaryFormatter().Deserialize(stream) as CharacterListData;
+            using FileStream stream = new FileStream(path, FileMode.Open);
+            CharacterListData relationshipList = new BinaryFormatter { Binder = new SaveBinder() }.Deserialize(stream) as CharacterListData;
             stream.Close();
 
             return relationshipList;
@@ -49,7 +75,7 @@ public static class SaveSystem
             Directory.CreateDirectory(Application.persistentDataPath + "/" + relList.realmName);
         }
 
-        FileStream stream = new FileStream(path, FileMode.Create);
+        using FileStream stream = new FileStream(path, FileMode.Create);
         formatter.Serialize(stream, relList);
         stream.Close();
     }
@@ -59,8 +85,8 @@ public static class SaveSystem
         string path = Application.persistentDataPath + "/" + realmName + "/Relationship List.pon";
         if (File.Exists(path))
         {
-            FileStream stream = new FileStream(path, FileMode.Open);
-            RelationshipListData relationshipList = new BinaryFormatter().Deserialize(stream) as RelationshipListData;
+            using FileStream stream = new FileStream(path, FileMode.Open);
+            RelationshipListData relationshipList = new BinaryFormatter { Binder = new SaveBinder() }.Deserialize(stream) as RelationshipListData;
             stream.Close();
 
             return relationshipList;
@@ -82,7 +108,7 @@ public static class SaveSystem
             Directory.CreateDirectory(Application.persistentDataPath + "/" + questList.realmName);
         }
 
-        FileStream stream = new FileStream(path, FileMode.Create);
+        using FileStream stream = new FileStream(path, FileMode.Create);
         formatter.Serialize(stream, questList);
         stream.Close();
     }
@@ -92,8 +118,8 @@ public static class SaveSystem
         string path = Application.persistentDataPath + "/" + Realm.instance.realmName + "/Quest List.pon";
         if (File.Exists(path))
         {
-            FileStream stream = new FileStream(path, FileMode.Open);
-            QuestListData questList = new BinaryFormatter().Deserialize(stream) as QuestListData;
+            using FileStream stream = new FileStream(path, FileMode.Open);
+            QuestListData questList = new BinaryFormatter { Binder = new SaveBinder() }.Deserialize(stream) as QuestListData;
             stream.Close();
 
             return questList;
@@ -115,7 +141,7 @@ public static class SaveSystem
             Directory.CreateDirectory(Application.persistentDataPath + "/" + objectList.realmName);
         }
 
-        FileStream stream = new FileStream(path, FileMode.Create);
+        using FileStream stream = new FileStream(path, FileMode.Create);
         formatter.Serialize(stream, objectList);
         stream.Close();
     }
@@ -125,8 +151,8 @@ public static class SaveSystem
         string path = Application.persistentDataPath + "/" + Realm.instance.realmName + "/Object State List.pon";
         if (File.Exists(path))
         {
-            FileStream stream = new FileStream(path, FileMode.Open);
-            ObjectListData objectList = new BinaryFormatter().Deserialize(stream) as ObjectListData;
+            using FileStream stream = new FileStream(path, FileMode.Open);
+            ObjectListData objectList = new BinaryFormatter { Binder = new SaveBinder() }.Deserialize(stream) as ObjectListData;
             stream.Close();
 
             return objectList;

@@ -1,5 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -117,6 +120,22 @@ public class SaveTests : GameTest
         var resaved = SaveSystem.LoadCharacterList(Scenes.Realm).characterList;
         Assert.Equal(InScene, resaved.Count);
         Assert.All(resaved, c => Assert.Equal(0.3f, c.versionStamp));
+    }
+
+    // A type that is no save record, which tells when a load has built it.
+    [Serializable]
+    public class NotASave { public static bool built; [OnDeserialized] void Built(StreamingContext _) => built = true; }
+
+    [Fact]
+    public void ASaveFileHoldingAnotherTypeIsRefusedBeforeItIsBuilt()
+    {
+        Directory.CreateDirectory(RealmFolder);
+        using (var file = File.Create(Path.Combine(RealmFolder, "Character List.pon")))
+            new BinaryFormatter().Serialize(file, new NotASave());
+
+        Start();
+        Assert.False(NotASave.built);
+        Assert.Contains("[exception] SerializationException: A save file may not hold SaveTests+NotASave", Output.ToString());
     }
 
     [Fact]
