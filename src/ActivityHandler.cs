@@ -55,9 +55,8 @@ public class ActivityHandler : MonoBehaviour
                 break;
             case Activity.activities.reading:
                 thisAnimator.SetBool("Is Reading", enable);
-                // Any Transform query on the container returns the container's own Transform, so
-                // this check passes whenever the container exists.
-                if (heldObjectContainer.GetComponentInChildren<Transform>())
+                // Only an item with an Animator in the container is set reading too.
+                if (heldObjectContainer.GetComponentInChildren<Animator>())
                     heldObjectContainer.GetComponentInChildren<Animator>().SetBool("Is Reading", enable);
                 if (enable)
                     eyeTrack.trackedObject = eyeTrack.heldObjectFocus;

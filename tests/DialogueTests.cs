@@ -176,5 +176,9 @@ public class DialogueTests : GameTest
         Do("press Talk", "wait 2");
         Assert.Null(H("Juniper").chatPartner);
         Assert.True(juniper.GetBool("Is Reading"));
+
+        // A pony with nothing in her mouth reads all the same.
+        Find<ActivityHandler>("Clover").ToggleActivity(new Activity { activity = Activity.activities.reading }, true);
+        Assert.True(Find<Animator>("Clover/Animator Container").GetBool("Is Reading"));
     }
 }
