@@ -32,8 +32,8 @@ public class ColorLock : MonoBehaviour //Script on Lock button. This object exis
         if (enableLock) //Engage Lock state
         {
             // Cards are found by GameObject name "<color> Color Card"; Find returns null when no
-            // card has that name, so the name must match exactly.
-            ColorManager colorCard = allColorCards.objects.Find(x => x.name == color + " Color Card").GetComponent<ColorManager>();
+            // card has that name, and then there is no card to check.
+            ColorManager colorCard = allColorCards.objects.Find(x => x.name == color + " Color Card")?.GetComponent<ColorManager>();
 
             if (colorCard != null)
             {
@@ -69,8 +69,9 @@ public class ColorLock : MonoBehaviour //Script on Lock button. This object exis
             colorPreviewTint.gameObject.SetActive(true);
             lockLablel.text = "";
 
-            //Remove lock parent
-            parentColorCard.sharingToThese.Remove(thisColorCard);
+            //Remove lock parent, if the lock found one
+            if (parentColorCard != null)
+                parentColorCard.sharingToThese.Remove(thisColorCard);
             parentColorCard = null;
             // An empty parent name tells the character to drop the colour link for this part.
             thisColorCard.customizeChar.UpdateAppearanceColorLocks("", thisColorCard.ponyPart);
@@ -84,7 +85,7 @@ public class ColorLock : MonoBehaviour //Script on Lock button. This object exis
 
     private void AddColorParent(string parentName)
     {
-        ColorManager colorCard = allColorCards.objects.Find(x => x.name == parentName + " Color Card").GetComponent<ColorManager>();
+        ColorManager colorCard = allColorCards.objects.Find(x => x.name == parentName + " Color Card")?.GetComponent<ColorManager>();
         if (colorCard == null) //Catch for color cards where the parent card isn't available yet - only when the assignment is read - because otherwise it would compile the entire UI (including compositing).
         {
             return;

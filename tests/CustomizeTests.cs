@@ -136,6 +136,14 @@ public class CustomizeTests : GameTest
         SetColor("Mane", 0.3f, 0.4f, 0.9f);
         Assert.Equal(Hsv(0.3f, 0.4f, 0.9f), Part(look, "Head/Beard").color);
         Assert.NotEqual(Hsv(0.3f, 0.4f, 0.9f), Part(look, "Head/Side Mane").color);
+
+        // A saved lock to a card this customiser lacks shows locked, with no parent, and unlocks.
+        Do("click " + Panel + "/Done");
+        look.colorLocks.Find(x => x.variableName == "Tail").variableData = "Horn";
+        Do("press Interact", "wait 0.2");
+        Assert.Equal("Horn", Find<TMPro.TMP_Text>(Card("Tail") + "/Lock Label").text);
+        Unlock("Tail");
+        Assert.Equal("", look.colorLocks.Find(x => x.variableName == "Tail").variableData);
     }
 
     [Fact]
