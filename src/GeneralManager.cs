@@ -126,10 +126,11 @@ public class GeneralManager : MonoBehaviour
 
     public void AdjustDialogueSpeed(float newSpeed)
     {
-        // Value used when the speed should be read from the text field instead
+        // Value used when the speed should be read from the text field instead; text that is not a
+        // whole number keeps the current speed
         if (newSpeed == 12345)
         {
-            newSpeed = int.Parse(textSpeedField.text);
+            newSpeed = int.TryParse(textSpeedField.text, out int typedSpeed) ? typedSpeed : dialogueSpeed;
         }
 
         // Clamp between 1 and 9

@@ -308,9 +308,9 @@ public class InputManager : MonoBehaviour
     /// <param name="newTime"></param>
     public void AdjustButtonHoldTime(float newTime) //Settings slider option functionality
     {
-        // Passing exactly 12345 reads the value from inputField instead, and float.Parse throws on
-        // text that is not a number.
-        if(newTime == 12345) newTime = float.Parse(inputField.text);
+        // Passing exactly 12345 reads the value from inputField instead; text that is not a number
+        // keeps the current hold time.
+        if(newTime == 12345) newTime = float.TryParse(inputField.text, out float typedTime) ? typedTime : buttonHoldTime;
 
         // Kept within 0.01 to 1 second: 1.5 becomes 1 and 0 becomes 0.01.
         if(newTime > 1f)

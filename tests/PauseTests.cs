@@ -88,9 +88,10 @@ public class PauseTests : GameTest
         Assert.Equal(new[] { 5f, 5f }, Speeds);
         Do("set Text Speed Field 12");
         Assert.Equal("9", Find<TMP_InputField>("Text Speed Field").text);
-        string typed = Do("set Text Speed Field abc"); // no number: int.Parse throws, the speed stays
-        Assert.Contains("[exception] FormatException", typed);
+        string typed = Do("set Text Speed Field abc"); // no number: the speed stays and shows again
+        Assert.DoesNotContain("[exception]", typed);
         Assert.Equal(9, General.dialogueSpeed);
+        Assert.Equal("9", Find<TMP_InputField>("Text Speed Field").text);
         Do("click Instant Text", "set Menu Select 2", "click Fullscreen", "click VSync", "press Pause");
         Assert.False(Screen.fullScreen);
         Assert.Equal(0, QualitySettings.vSyncCount);
