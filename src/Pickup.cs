@@ -33,7 +33,7 @@ public class Pickup : MonoBehaviour
     {
         GrabbableObject gO;
 
-        // With an empty hold this picks up the item. Otherwise it drops targetObj.
+        // With an empty hold this picks up the item. Otherwise it drops the held item.
         if(objectHold.childCount < 1) //Note: Carrying multiple items is just a visual effect. The game will not treat multiple items as multiple items.
         {
             gO = targetObj.GetComponent<GrabbableObject>();
@@ -50,13 +50,13 @@ public class Pickup : MonoBehaviour
         }
         else
         {
+            targetObj = objectHold.GetChild(0); // the item found may be another one, lying on the ground
             gO = targetObj.GetComponent<GrabbableObject>();
 
             targetObj.parent = transform.parent;
             targetObj.GetComponent<SpriteRenderer>().sortingOrder = 0;
-            // localPosition is set from world coordinates, raised by 0.75 relative to the new
-            // parent.
-            targetObj.localPosition = new Vector2(targetObj.position.x, targetObj.position.y + 0.75f);
+            // Put down where it was held, raised by 0.75.
+            targetObj.position = new Vector2(targetObj.position.x, targetObj.position.y + 0.75f);
             targetObj.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
 
             ItemActivity(gO, false);

@@ -176,6 +176,16 @@ public class MovementTests : GameTest
         Assert.Equal(before, fired.Count); // a static item has no use
         Do("press Pickup", "wait 0.5");
 
+        // Holding the pebble beside the rod lying there, a pickup drops the pebble and leaves the rod.
+        Do("move 0 1 0.37", "press Pickup", "wait 0.5");
+        Assert.Equal("Pebble", hold.GetChild(0).name);
+        var rod = Host.Find("Fishing Rod").transform;
+        rod.position = Find<Transform>("Player").position + new Vector3(0, -0.4f);
+        Vector3 lying = rod.position;
+        Do("press Pickup", "wait 0.5");
+        Assert.Equal(0, hold.childCount);
+        Assert.Equal(lying, rod.position);
+
         // Sit; reading pauses in a conversation and resumes; standing ends both.
         var anim = Find<Animator>("Player/Animator Container");
         Do("press Sit");
