@@ -764,16 +764,16 @@ public class DialogueHandler : MonoBehaviour
                     {
                         pauseTypeLine = true;
 
-                        // The command is written as "first/second". When the partner's isMale is
-                        // true the text after the slash is inserted; otherwise the text before it
+                        // The command is written as "male/female". When the partner's isMale is
+                        // true the text before the slash is inserted; otherwise the text after it
                         // is used.
                         if (lastChatPartner.identity.isMale)
                         {
-                            co2 = StartCoroutine(InsertLine(fXName));
+                            co2 = StartCoroutine(InsertLine(mXName));
                         }
                         else
                         {
-                            co2 = StartCoroutine(InsertLine(mXName));
+                            co2 = StartCoroutine(InsertLine(fXName));
                         }
                     }
                 }

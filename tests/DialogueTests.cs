@@ -78,6 +78,15 @@ public class DialogueTests : GameTest
         Assert.Equal(meter, Rel("Player", "Clover").relationshipMeter);
     }
 
+    [Fact]
+    public void AGenderedTagGivesThePartnersForm()
+    {
+        Start("Main");
+        Find<SmallTalk>("Player").greetings[0].line = "Good day, [sir/madam].";
+        Find<Transform>("Player").position = new Vector3(5, 0);
+        Assert.Contains(PlayerText + "Good day, madam.", Do("wait 0.3", "press Talk", "wait 2"));  // Clover is a mare
+    }
+
     [Theory]
     [InlineData(0, -1, "Me too! We'll get along fine.")]
     [InlineData(1, 0.3, "Oh. Suit yourself.")]
