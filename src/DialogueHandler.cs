@@ -211,9 +211,9 @@ public class DialogueHandler : MonoBehaviour
                             }
                         }
                     }
-                    else if (chatTarget != null && Vector3.Distance(characters[i].transform.position, transform.position) > talkRadius)
+                    else if (chatTarget == characters[i].GetComponent<DialogueHandler>() && Vector3.Distance(characters[i].transform.position, transform.position) > talkRadius)
                     {
-                        //If someone is within prompt distance but outside talk distance, set their target to null.
+                        //If the target is within prompt distance but outside talk distance, it is no longer the target.
                         chatTarget = null;
                     }
                 }

@@ -87,6 +87,17 @@ public class DialogueTests : GameTest
         Assert.Contains(PlayerText + "Good day, madam.", Do("wait 0.3", "press Talk", "wait 2"));  // Clover is a mare
     }
 
+    [Fact]
+    public void APonyOnlyInPromptRangeLeavesTheOneInTalkRangeTheTarget()
+    {
+        Start("Main");
+        Find<Transform>("Player").position = new Vector3(5, 0);
+        foreach (var other in new[] { "Juniper", "Bramble" }) Find<Transform>(other).position = new Vector3(5, 3);
+        Do("wait 0.5");
+        Assert.Same(H("Clover"), H("Player").chatTarget);
+        Assert.Same(H("Player"), H("Clover").chatTarget);
+    }
+
     [Theory]
     [InlineData(0, -1, "Me too! We'll get along fine.")]
     [InlineData(1, 0.3, "Oh. Suit yourself.")]
