@@ -54,8 +54,8 @@ public class SoundAlbum : MonoBehaviour
 
     public void Play(string name)
     {
-        // Play, Pause and the fade and pitch methods below always act on aSources[0], whichever
-        // source got the clip.
+        // Play, RandomPitchPlay and Pause act on the source that got the sound's clip; the fade and
+        // other pitch methods below act on aSources[0].
         Sound s = System.Array.Find(sounds, sound => sound.name == name);
         if (s == null)
         {
@@ -63,8 +63,10 @@ public class SoundAlbum : MonoBehaviour
             return;
         }
 
+        s.source = aSources[targetASource];
         InitializeAudioSource(s.clip);
-        aSources[0].Play();
+        s.source.loop = s.loop;
+        s.source.Play();
     }
 
     public void PlayRandom(string bundleName)
@@ -97,11 +99,14 @@ public class SoundAlbum : MonoBehaviour
 
         lastPlayed = randomIndex;
 
-        // Looping sounds use Play so the loop flag applies; one-shots can overlap.
+        // Looping sounds use Play on the source that got the clip, so the loop flag applies;
+        // one-shots can overlap.
         if (soundBundle.sounds[randomIndex].loop)
         {
+            AudioSource source = aSources[targetASource];
             InitializeAudioSource(soundBundle.sounds[randomIndex].clip);
-            aSources[0].Play();
+            source.loop = true;
+            source.Play();
         }
         else
         {
@@ -119,7 +124,7 @@ public class SoundAlbum : MonoBehaviour
             return;
         }
 
-        aSources[0].Pause();
+        s.source.Pause();
     }
 
     //volume fade
@@ -143,9 +148,10 @@ public class SoundAlbum : MonoBehaviour
     {
         Sound s = System.Array.Find(sounds, sound => sound.name == name);
 
+        s.source = aSources[targetASource];
         InitializeAudioSource(s.clip);
-        aSources[0].pitch = UnityEngine.Random.Range(pitchFloor, pitchCeiling);
-        aSources[0].Play();
+        s.source.pitch = UnityEngine.Random.Range(pitchFloor, pitchCeiling);
+        s.source.Play();
     }
 
     public void PitchShift(string name, float targetPitch)

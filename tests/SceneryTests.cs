@@ -177,6 +177,24 @@ public class SceneryTests : GameTest
         Assert.Contains(splash.clip.name, new[] { "Splash", "Plop" });
         Assert.Contains("[warning] Sound Gulp not found in Water on Fish", Capture(() => fish.PlaySound("Water/Gulp")));
         Assert.DoesNotContain("[exception]", Output.ToString());
+
+        // An album with two sources: each sound plays on the source that got its clip, a looping one for good.
+        static Sound Snd(string name, bool loop = false) => new Sound { name = name, clip = AudioClip.Create(name, 44100, 1, 44100, false), loop = loop };
+        var box = new GameObject("Music Box");
+        box.SetActive(false);
+        AudioSource first = box.AddComponent<AudioSource>(), second = box.AddComponent<AudioSource>();
+        var album = box.AddComponent<SoundAlbum>();
+        album.sounds = new[] { Snd("Tick"), Snd("Tock") };
+        album.soundLibrary = new[] { new SoundBundle { name = "Tune", sounds = new[] { Snd("Hum", true) } } };
+        box.SetActive(true);
+        album.Play("Tick");
+        album.Play("Tock");
+        Assert.True(second.isPlaying && second.clip.name == "Tock");
+        album.Pause("Tock");
+        Assert.False(second.isPlaying);
+        album.PlayRandom("Tune");
+        Do("wait 1.5");
+        Assert.True(first.isPlaying && first.clip.name == "Hum");
     }
 
     [Fact]
