@@ -220,8 +220,8 @@ public class HalloweenPonySpawner : MonoBehaviour
         }
         else if (oldValue > 1f && sugarRush < 1f)
         {
-            // Dropping below 1 also costs another 0.5, leaving about 0.5.
-            sugarRush -= 0.5f;
+            // Dropping below 1 also costs another 0.5, leaving about 0.5, and never less than 0.
+            sugarRush = Mathf.Max(sugarRush - 0.5f, 0f);
             HUD.Play("x2 Hide");
         }
         

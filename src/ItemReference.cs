@@ -10,8 +10,8 @@ public class ItemReference : MonoBehaviour
     {
         if(transform.childCount < 1) return;
         // Index 0 is this transform itself, so [1] is the first child, and the childCount check
-        // makes sure it exists.
-        itemRef = transform.GetComponentsInChildren<Transform>()[1];
+        // makes sure it exists, inactive or not.
+        itemRef = transform.GetComponentsInChildren<Transform>(true)[1];
 
         // Fields stay null when a component is missing, and the position methods need grabObject.
         itemRef.TryGetComponent(out itemAnim);

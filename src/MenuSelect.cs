@@ -46,6 +46,11 @@ public class MenuSelect : MonoBehaviour
         slider = GetComponent<Slider>();
     }
 
+    void OnDestroy()
+    {
+        swapMenuAction.action.performed -= ISSwapMenus;
+    }
+
     void ISSwapMenus(InputAction.CallbackContext context)
     {
         if (!isActiveAndEnabled) return;

@@ -37,4 +37,10 @@ public class MenuToggleListener : MonoBehaviour //Disables this on first read (w
         // Re-enabling the component subscribes again for the next confirmation.
         this.enabled = false;
     }
+
+    void OnDisable()
+    {
+        // Disabled before a confirm, it stops listening too, so enabling again does not listen twice.
+        confirmAction.action.performed -= ConfirmListener;
+    }
 }

@@ -182,8 +182,8 @@ public class ObjectGravity : MonoBehaviour {
     {
         yield return new WaitForSeconds(delay);
         // A floor still touched after the delay means the exit was from some other trigger, so no
-        // fall starts.
-        if (thisCollider.IsTouching(lastKnownFloor))
+        // fall starts. With no floor touched yet, the fall starts.
+        if (lastKnownFloor != null && thisCollider.IsTouching(lastKnownFloor))
         {
             checkingForFall = false;
         }

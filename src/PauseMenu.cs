@@ -254,6 +254,9 @@ public class PauseMenu : MonoBehaviour
     private void OnDestroy()
     {
         ponyActions.UI.Pause.performed -= ISTogglePause;
+        // The instance made in Awake is disabled and released with the menu.
+        ponyActions.Disable();
+        ponyActions.Dispose();
     }
 
     public void ExitGame()

@@ -31,8 +31,8 @@ public class SelectSafety : MonoBehaviour
         }
 
         // The selection counts as live only when it is active in the hierarchy with its Selectable
-        // enabled; one without a Selectable throws here.
-        if (EventSystem.current.currentSelectedGameObject != null && EventSystem.current.currentSelectedGameObject.activeInHierarchy && EventSystem.current.currentSelectedGameObject.GetComponent<Selectable>().enabled)
+        // enabled; one without a Selectable is not.
+        if (EventSystem.current.currentSelectedGameObject != null && EventSystem.current.currentSelectedGameObject.activeInHierarchy && EventSystem.current.currentSelectedGameObject.TryGetComponent(out Selectable selected) && selected.enabled)
         {
             return;
         }

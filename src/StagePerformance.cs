@@ -128,8 +128,8 @@ public class StagePerformance : MonoBehaviour
                 TargetNewMark();
 
             // Both axes inside markRadius counts as arrived, and the wait is counted here, not on the
-            // shared direction, so every lap waits again.
-            if (charMagnet.x == 0 && charMagnet.y == 0)
+            // shared direction, so every lap waits again. An early break this step has moved on already.
+            else if (charMagnet.x == 0 && charMagnet.y == 0)
             {
                 if (waited < activeDirection.waitAtMark)
                     waited += Time.deltaTime;

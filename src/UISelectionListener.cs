@@ -18,6 +18,13 @@ public class UISelectionListener : MonoBehaviour
     bool satisfied;
     public bool reverse;
 
+    private void Awake()
+    {
+        // Starts as each frame leaves it, so a reversed listener does not fire before anything is
+        // selected.
+        satisfied = reverse;
+    }
+
     private void Update()
     {
         foreach (var element in uIElements)
