@@ -26,9 +26,11 @@ public class SoundAlbum : MonoBehaviour
         PlayOnAwake();
     }
 
-    private void InitializeAudioSource(AudioClip clip)
+    private AudioSource InitializeAudioSource(AudioClip clip)
     {
-        // Clips are assigned to sources in turn, wrapping from the last back to 0.
+        // Clips are assigned to sources in turn, wrapping from the last back to 0. The source that
+        // gets the clip is returned.
+        AudioSource given = aSources[targetASource];
         if (aSources.Length > 1)
         {
             aSources[targetASource].clip = clip;
@@ -42,6 +44,7 @@ public class SoundAlbum : MonoBehaviour
         {
             aSources[0].clip = clip;
         }
+        return given;
     }
 
     private void PlayOnAwake()
@@ -63,8 +66,7 @@ public class SoundAlbum : MonoBehaviour
             return;
         }
 
-        s.source = aSources[targetASource];
-        InitializeAudioSource(s.clip);
+        s.source = InitializeAudioSource(s.clip);
         s.source.loop = s.loop;
         s.source.Play();
     }
@@ -103,8 +105,7 @@ public class SoundAlbum : MonoBehaviour
         // one-shots can overlap.
         if (soundBundle.sounds[randomIndex].loop)
         {
-            AudioSource source = aSources[targetASource];
-            InitializeAudioSource(soundBundle.sounds[randomIndex].clip);
+            AudioSource source = InitializeAudioSource(soundBundle.sounds[randomIndex].clip);
             source.loop = true;
             source.Play();
         }
@@ -148,8 +149,7 @@ public class SoundAlbum : MonoBehaviour
     {
         Sound s = System.Array.Find(sounds, sound => sound.name == name);
 
-        s.source = aSources[targetASource];
-        InitializeAudioSource(s.clip);
+        s.source = InitializeAudioSource(s.clip);
         s.source.pitch = UnityEngine.Random.Range(pitchFloor, pitchCeiling);
         s.source.Play();
     }
