@@ -186,11 +186,11 @@ public class CustomizeChar : MonoBehaviour
                     SpeechSynthesizer pSynth = pony.GetComponent<SpeechSynthesizer>();
                     float min = 1f;
                     float max = 9f;
-                    float min2 = 0.5f;
-                    float max2 = 5f;
+                    float minPitch = 0.5f;
+                    float maxPitch = 5f;
                     // Converts a synth pitch in 0.5 to 5 onto the slider range 1 to 9. Example:
                     // pitch 2.75 gives slider 5.
-                    float newValue = ((((pSynth.voicePitch - min2) / (max2 - min2)) * (max - min)) + min);
+                    float newValue = ((((pSynth.voicePitch - minPitch) / (maxPitch - minPitch)) * (max - min)) + min);
                     slider.value = newValue;
                 }
             }
@@ -202,10 +202,10 @@ public class CustomizeChar : MonoBehaviour
         SpeechSynthesizer pSynth = pony.GetComponent<SpeechSynthesizer>();
         float min = 1f;
         float max = 9f;
-        float min2 = 0.5f;
-        float max2 = 5f;
+        float minPitch = 0.5f;
+        float maxPitch = 5f;
         // The reverse mapping: slider 5 gives pitch 2.75, and a slider at 1 or 9 gives 0.5 or 5.
-        float newValue = ((((value - min) / (max - min)) * (max2 - min2)) + min2);
+        float newValue = ((((value - min) / (max - min)) * (maxPitch - minPitch)) + minPitch);
         pSynth.voicePitch = newValue;
         pAppearance.voicePitch = newValue;
 

@@ -42,19 +42,19 @@ public class DialogueBubble : MonoBehaviour
 		bubbleHeight += GetComponentsInChildren<RectTransform>()[3].rect.height / 2;
 
 		//Make changes to bubble appearance dependant on character appearance
-		var a = parent.GetComponent<Appearance>();
-		nameBorder.color = a.primaryHighlight;
-		chatBorder.color = a.secondaryHighlight;
-		continueIcon.color = a.primaryHighlight;
-		respondIcon.color = a.primaryHighlight;
-		holdHint.color = a.primaryHighlight;
+		var appearance = parent.GetComponent<Appearance>();
+		nameBorder.color = appearance.primaryHighlight;
+		chatBorder.color = appearance.secondaryHighlight;
+		continueIcon.color = appearance.primaryHighlight;
+		respondIcon.color = appearance.primaryHighlight;
+		holdHint.color = appearance.primaryHighlight;
 
 		// A chat mark ID of 0 leaves the mark hidden; any other ID loads "Chat Mark <ID>" from
 		// Resources.
-		if (a.chatMarkID != 0)
+		if (appearance.chatMarkID != 0)
 		{
 			chatMark.gameObject.SetActive(true);
-			chatMark.sprite = Resources.Load<Sprite>("Sprites/Customization/Chat Marks/Chat Mark " + a.chatMarkID.ToString());
+			chatMark.sprite = Resources.Load<Sprite>("Sprites/Customization/Chat Marks/Chat Mark " + appearance.chatMarkID.ToString());
 		}
 
 		//Update values for safety and accuracy

@@ -27,13 +27,13 @@ public class LongShadow : MonoBehaviour
     void Update()
     {
         //Fade
-        float oldDistance = Vector2.Distance(this.transform.position, lightOrigin.position);
-        if(oldDistance < 0) oldDistance = -oldDistance;
+        float distance = Vector2.Distance(this.transform.position, lightOrigin.position);
+        if(distance < 0) distance = -distance;
 
         // Alpha is full at the light and zero at maxDistanceFromLight and beyond. With a maximum
         // of 10 and a distance of 4, it is 0.6 of maxAlpha.
-        float alpha1 = Mathf.InverseLerp(maxDistanceFromLight, 0f, oldDistance);
-        float newAlpha = Mathf.Lerp(0f, maxAlpha, alpha1);
+        float nearness = Mathf.InverseLerp(maxDistanceFromLight, 0f, distance);
+        float newAlpha = Mathf.Lerp(0f, maxAlpha, nearness);
 
         thisSprite.color = new Color(thisSprite.color.r, thisSprite.color.g, thisSprite.color.b, newAlpha);
 

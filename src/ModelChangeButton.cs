@@ -13,7 +13,7 @@ public class ModelChangeButton : MonoBehaviour
     GeneralManager GM;
 
     UI.Image portraitBG, inUseHighlight;
-    UI.Mask TEMPMask;
+    UI.Mask mask;
 
     public ReadAppearance readAppearance;
 
@@ -25,7 +25,7 @@ public class ModelChangeButton : MonoBehaviour
         // Both image fields point at the same Image component, so tinting the portrait background
         // also tints the highlight.
         inUseHighlight = GetComponent<UI.Image>();
-        TEMPMask = GetComponent<UI.Mask>();
+        mask = GetComponent<UI.Mask>();
         portraitBG = GetComponent<UI.Image>();
         // Looks up the manager by exact object name, so the scene must contain an object called
         // "General Manager".
@@ -44,9 +44,9 @@ public class ModelChangeButton : MonoBehaviour
     {
         if (enable)
         {
-            if (TEMPMask != null)
+            if (mask != null)
             {
-                TEMPMask.showMaskGraphic = true;
+                mask.showMaskGraphic = true;
                 // The highlight color is used at 75% opacity.
                 portraitBG.color = new Color(
                         GM.highlightColor.r,
@@ -57,9 +57,9 @@ public class ModelChangeButton : MonoBehaviour
         }
         else
         {
-            if (TEMPMask != null)
+            if (mask != null)
             {
-                TEMPMask.showMaskGraphic = false;
+                mask.showMaskGraphic = false;
             }
         }
     }

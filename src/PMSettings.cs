@@ -41,12 +41,10 @@ public class PMSettings : MonoBehaviour
     /// </summary>
     public void TogglePopUp(string which)
     {
-        int thisBoy = 0;
         string[] words = which.Split("/");
-        if (int.TryParse(words[0], out int thisBoy2))
-            thisBoy = thisBoy2;
+        int.TryParse(words[0], out int popUpIndex);
 
-        if (thisBoy == 0)
+        if (popUpIndex == 0)
         {
             if (popUpWarning != null)
                 popUpWarning.gameObject.SetActive(false);
@@ -70,13 +68,13 @@ public class PMSettings : MonoBehaviour
             EventSystem.current.GetComponent<EventSystem>().SetSelectedGameObject(null);
             // Pre-selects the first button only when the warning has more than one, before the
             // warning is made active.
-            if (popUpWarnings[thisBoy-1].GetComponentsInChildren<Button>().Length > 1)
-                EventSystem.current.GetComponent<EventSystem>().SetSelectedGameObject(popUpWarnings[thisBoy - 1].GetComponentsInChildren<Button>()[0].gameObject);
+            if (popUpWarnings[popUpIndex-1].GetComponentsInChildren<Button>().Length > 1)
+                EventSystem.current.GetComponent<EventSystem>().SetSelectedGameObject(popUpWarnings[popUpIndex - 1].GetComponentsInChildren<Button>()[0].gameObject);
 
-            foreach (Transform boyo in popUpWarnings)
-                boyo.gameObject.SetActive(false);
+            foreach (Transform warning in popUpWarnings)
+                warning.gameObject.SetActive(false);
             
-            popUpWarnings[thisBoy - 1].gameObject.SetActive(true);
+            popUpWarnings[popUpIndex - 1].gameObject.SetActive(true);
             popUpWarning.gameObject.SetActive(true);
 
             pauseMenu.popUpBox = popUpWarning;
@@ -86,11 +84,11 @@ public class PMSettings : MonoBehaviour
             pauseMenu.preventUnPause = true;
 
             if (words.Length > 1)
-                popUpWarnings[thisBoy - 1].GetComponentInChildren<TMP_Text>().text = words[1];
+                popUpWarnings[popUpIndex - 1].GetComponentInChildren<TMP_Text>().text = words[1];
 
-            // Checks the array holds index thisBoy-1; a shorter array skips the select.
-            if (popUpButtons.Length >= thisBoy)
-                popUpButtons[thisBoy - 1].Select();
+            // Checks the array holds index popUpIndex-1; a shorter array skips the select.
+            if (popUpButtons.Length >= popUpIndex)
+                popUpButtons[popUpIndex - 1].Select();
         }        
     }
 

@@ -55,9 +55,9 @@ public class PauseMenu : MonoBehaviour
 
         // If the volume profile has no DepthOfField, menuBlur stays null and TogglePause will
         // throw when it sets the blur.
-        if (post.profile.TryGet<DepthOfField>(out DepthOfField thisBoy))
+        if (post.profile.TryGet<DepthOfField>(out DepthOfField depthOfField))
         {
-            menuBlur = thisBoy;    
+            menuBlur = depthOfField;    
         }
     }
 

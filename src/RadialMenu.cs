@@ -24,10 +24,10 @@ public class RadialMenu : MonoBehaviour
 
     void AddEntry(string label)
     {
-        RadialMenuEntry temp = Instantiate(EntryPrefab, transform).GetComponent<RadialMenuEntry>();
-        temp.SetLabel(label);
+        RadialMenuEntry entry = Instantiate(EntryPrefab, transform).GetComponent<RadialMenuEntry>();
+        entry.SetLabel(label);
 
-        Entries.Add(temp);
+        Entries.Add(entry);
     }
 
     public void OpenMenu(DialogueHandler dh)

@@ -53,9 +53,9 @@ public class ResetToDefaults : MonoBehaviour
             return;
         }
 
-        string temp = "/You are about to reset all " + currentMenuName + " settings back to their original values.";
+        string message = "/You are about to reset all " + currentMenuName + " settings back to their original values.";
         PMScript.lastSelectedButton = GetComponent<Button>();
         // Opens warning 4; the message begins with '/', so the string parses as "4/…".
-        PMScript.TogglePopUp(4 + temp);
+        PMScript.TogglePopUp(4 + message);
     }
 }

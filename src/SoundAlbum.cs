@@ -49,7 +49,7 @@ public class SoundAlbum : MonoBehaviour
 
     private void PlayOnAwake()
     {
-        foreach (SoundBundle casperVan in soundLibrary)
+        foreach (SoundBundle bundle in soundLibrary)
         {
 
         }

@@ -7,7 +7,7 @@ public class SplashSpawn : MonoBehaviour
     public void SpawnIt()
     {
         // The instance is destroyed after one second.
-        GameObject splashyBoy = Instantiate(splashPrefab, transform.position, Quaternion.Euler(Vector3.zero)).gameObject;
-        Destroy(splashyBoy, 1);
+        GameObject splash = Instantiate(splashPrefab, transform.position, Quaternion.Euler(Vector3.zero)).gameObject;
+        Destroy(splash, 1);
     }
 }

@@ -16,21 +16,21 @@ public class StanceChange : MonoBehaviour
     /// </summary>
     public void ToggleSit()
     {
-        Activity ac = new Activity();
-        ac.activity = Activity.activities.sitting;
+        Activity sitActivity = new Activity();
+        sitActivity.activity = Activity.activities.sitting;
 
         if (ponyAnimator.GetBool("Is Sitting") == false)
         {
-            activityHandler.ToggleActivity(ac, true);
+            activityHandler.ToggleActivity(sitActivity, true);
         }
         else
         {
             // Standing up also ends reading, because reading is tied to sitting.
-            activityHandler.ToggleActivity(ac, false);
+            activityHandler.ToggleActivity(sitActivity, false);
 
-            Activity rial = new Activity();
-            rial.activity = Activity.activities.reading;
-            activityHandler.ToggleActivity(rial, false);
+            Activity readActivity = new Activity();
+            readActivity.activity = Activity.activities.reading;
+            activityHandler.ToggleActivity(readActivity, false);
         }
     }
 }
