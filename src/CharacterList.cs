@@ -149,7 +149,7 @@ public class CharacterList : MonoBehaviour
         {
             if(charData.versionStamp < Realm.instance.version)
             {
-                UpdataCharacterData(charData);
+                UpdateCharacterData(charData);
             }
         }
     }
@@ -157,7 +157,7 @@ public class CharacterList : MonoBehaviour
     /// Upgrades add up. Stamp 0.05 runs both blocks, stamp 0.2 only the second. The stamp itself is
     /// only raised at the next save.
     /// </summary>
-    void UpdataCharacterData(CharacterData charData) 
+    void UpdateCharacterData(CharacterData charData) 
     {
         float versionStamp = charData.versionStamp;
 

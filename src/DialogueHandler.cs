@@ -82,10 +82,10 @@ public class DialogueHandler : MonoBehaviour
     [HideInInspector]
     public Conversation activeConvo;
 
-    private IEnumerator co;
+    private IEnumerator typeLineRoutine;
     bool emergencyTypeWipe;
     bool pauseTypeLine;
-    private Coroutine co2;
+    private Coroutine insertLineRoutine;
 
     void Awake()
     {
@@ -277,10 +277,10 @@ public class DialogueHandler : MonoBehaviour
         {
             // Both typing coroutines must stop before the bubble is destroyed, because they write
             // to its text.
-            StopCoroutine(co);
-            if (co2 != null)
+            StopCoroutine(typeLineRoutine);
+            if (insertLineRoutine != null)
             {
-                StopCoroutine(co2);
+                StopCoroutine(insertLineRoutine);
                 // The pause flag is cleared here. Otherwise it would stay set and freeze the next
                 // TypeLine.
                 pauseTypeLine = false;
@@ -343,11 +343,11 @@ public class DialogueHandler : MonoBehaviour
                 GetComponent<Movement>().FaceTarget(chatPartner.transform);
             }
 
-            List<DialogueHandler> c = new List<DialogueHandler>();
-            c.Add(this);
-            c.Add(newChatPartner);
+            List<DialogueHandler> participants = new List<DialogueHandler>();
+            participants.Add(this);
+            participants.Add(newChatPartner);
 
-            conversationManager.StartNewConversation(c);
+            conversationManager.StartNewConversation(participants);
         }
         else
         {
@@ -427,13 +427,13 @@ public class DialogueHandler : MonoBehaviour
         isTalking = true;
         ToggleClickIndicator(false, 0);
 
-        if (co != null)
+        if (typeLineRoutine != null)
         {
-            StopCoroutine(co);
+            StopCoroutine(typeLineRoutine);
         }
 
-        co = TypeLine(line);
-        StartCoroutine(co);
+        typeLineRoutine = TypeLine(line);
+        StartCoroutine(typeLineRoutine);
     }
 
     private IEnumerator TypeLine(string line)
@@ -603,7 +603,7 @@ public class DialogueHandler : MonoBehaviour
                 int numOfOptions = 0;
                 // The current typing coroutine is stopped here so that the chosen variant replaces
                 // the rest of the line instead of being typed after it.
-                StopCoroutine(co);
+                StopCoroutine(typeLineRoutine);
                 // Variants are read from the whole active line, not from the characters typed so
                 // far. Each [?n] section runs up to the next numbered marker, and the last one
                 // runs to the end of the line.
@@ -636,8 +636,8 @@ public class DialogueHandler : MonoBehaviour
                 // The first character is doubled because emergencyTypeWipe clears the bubble right
                 // after the first visible character is appended. That throwaway copy is what gets
                 // wiped, and the variant then shows in full.
-                co = TypeLine(firstChar + chosenOption);
-                StartCoroutine(co);
+                typeLineRoutine = TypeLine(firstChar + chosenOption);
+                StartCoroutine(typeLineRoutine);
                 // This is set after the new coroutine starts. StartCoroutine runs the new TypeLine
                 // up to its first yield, which comes before any character is appended, so the flag
                 // is already in place when the first visible character lands.
@@ -645,28 +645,28 @@ public class DialogueHandler : MonoBehaviour
                 break;
             case "my name":
                 pauseTypeLine = true;
-                co2 = StartCoroutine(InsertLine(identity.characterName));
+                insertLineRoutine = StartCoroutine(InsertLine(identity.characterName));
                 break;
             case "my last name":
                 pauseTypeLine = true;
                 if (!string.IsNullOrEmpty(identity.lastName))
                 {
-                    co2 = StartCoroutine(InsertLine(identity.lastName));
+                    insertLineRoutine = StartCoroutine(InsertLine(identity.lastName));
                 }
                 else //A consequence of not setting a surname is that it is just the character name twice.
                 {
-                    co2 = StartCoroutine(InsertLine(identity.characterName));
+                    insertLineRoutine = StartCoroutine(InsertLine(identity.characterName));
                 }
                 break;
             case "my full name":
                 pauseTypeLine = true;
                 if (!string.IsNullOrEmpty(identity.lastName))
                 {
-                    co2 = StartCoroutine(InsertLine(identity.characterName + " " + identity.lastName));
+                    insertLineRoutine = StartCoroutine(InsertLine(identity.characterName + " " + identity.lastName));
                 }
                 else
                 {
-                    co2 = StartCoroutine(InsertLine(identity.characterName));
+                    insertLineRoutine = StartCoroutine(InsertLine(identity.characterName));
                 }
                 break;
             case "name":
@@ -677,12 +677,12 @@ public class DialogueHandler : MonoBehaviour
                     // new pick is made for each tag, so two name tags in one line can differ.
                     if (relationshipManager.GetRelationship(identity, lastChatPartner.identity).relationshipTier != Relation.relationshipTiers.Stranger)
                     {
-                        co2 = StartCoroutine(InsertLine(lastChatPartner.identity.characterName));
+                        insertLineRoutine = StartCoroutine(InsertLine(lastChatPartner.identity.characterName));
                     }
                     else
                     {
                         string strangerName = smallTalk.universalNames[Random.Range(0, smallTalk.universalNames.Length)];
-                        co2 = StartCoroutine(InsertLine(strangerName));
+                        insertLineRoutine = StartCoroutine(InsertLine(strangerName));
                     }
                 }
                 else
@@ -698,17 +698,17 @@ public class DialogueHandler : MonoBehaviour
                     {
                         if (!string.IsNullOrEmpty(lastChatPartner.identity.lastName))
                         {
-                            co2 = StartCoroutine(InsertLine(lastChatPartner.identity.lastName));
+                            insertLineRoutine = StartCoroutine(InsertLine(lastChatPartner.identity.lastName));
                         }
                         else
                         {
-                            co2 = StartCoroutine(InsertLine(lastChatPartner.identity.characterName));
+                            insertLineRoutine = StartCoroutine(InsertLine(lastChatPartner.identity.characterName));
                         }
                     }
                     else
                     {
                         string strangerName = smallTalk.universalNames[Random.Range(0, smallTalk.universalNames.Length)];
-                        co2 = StartCoroutine(InsertLine(strangerName));
+                        insertLineRoutine = StartCoroutine(InsertLine(strangerName));
                     }
                 }
                 break;
@@ -720,17 +720,17 @@ public class DialogueHandler : MonoBehaviour
                     {
                         if (!string.IsNullOrEmpty(lastChatPartner.identity.lastName))
                         {
-                            co2 = StartCoroutine(InsertLine(lastChatPartner.identity.characterName + " " + lastChatPartner.identity.lastName));
+                            insertLineRoutine = StartCoroutine(InsertLine(lastChatPartner.identity.characterName + " " + lastChatPartner.identity.lastName));
                         }
                         else
                         {
-                            co2 = StartCoroutine(InsertLine(lastChatPartner.identity.characterName));
+                            insertLineRoutine = StartCoroutine(InsertLine(lastChatPartner.identity.characterName));
                         }
                     }
                     else
                     {
                         string strangerName = smallTalk.universalNames[Random.Range(0, smallTalk.universalNames.Length)];
-                        co2 = StartCoroutine(InsertLine(strangerName));
+                        insertLineRoutine = StartCoroutine(InsertLine(strangerName));
                     }
                 }
                 break;
@@ -769,11 +769,11 @@ public class DialogueHandler : MonoBehaviour
                         // is used.
                         if (lastChatPartner.identity.isMale)
                         {
-                            co2 = StartCoroutine(InsertLine(mXName));
+                            insertLineRoutine = StartCoroutine(InsertLine(mXName));
                         }
                         else
                         {
-                            co2 = StartCoroutine(InsertLine(fXName));
+                            insertLineRoutine = StartCoroutine(InsertLine(fXName));
                         }
                     }
                 }
@@ -877,8 +877,8 @@ public class DialogueHandler : MonoBehaviour
                     {
                         //If the next quest objective is different from the previous, execute quest [supplementary goal] dialogue;
                         //this indicates that the player has finished a task and should acknowledge this fact.
-                        int questID = 0;
-                        // questID counts the goals before the first active one. That goal's
+                        int goalIndex = 0;
+                        // goalIndex counts the goals before the first active one. That goal's
                         // predecessor is only recorded when the active goal is not the first, so
                         // the opening goal never counts as just finished.
                         foreach (QuestGoal q in activeQuests[0].primaryGoals)
@@ -886,19 +886,19 @@ public class DialogueHandler : MonoBehaviour
                             if (q.goalStatus == QuestGoal.GoalStatuses.Active)
                             {
                                 activeGoal = q;
-                                if (questID == 0)
+                                if (goalIndex == 0)
                                 {
                                     break; //This stops the Quests Exclamation from occurring at the first goal of a quest.
                                 }
                                 else
                                 {
-                                    lastGoal = activeQuests[0].primaryGoals[questID - 1];
+                                    lastGoal = activeQuests[0].primaryGoals[goalIndex - 1];
                                     break;
                                 }
                             }
                             else
                             {
-                                questID++;
+                                goalIndex++;
                             }
                         }
 
@@ -946,7 +946,7 @@ public class DialogueHandler : MonoBehaviour
                     break;
                 case DialogueCommand.methods.updateQuest:
                     bool updateFlag = false;
-                    bool isActive = false;
+                    bool isCompleted = false;
                     Quest topic;
                     string questName = ""; //Contains the quest name.
                     string enumoUpdate = ""; //Contains the enum.
@@ -971,12 +971,11 @@ public class DialogueHandler : MonoBehaviour
 
                     //Now, search for the quest in the ACTIVE quest list; if there isn't one, look for it in the COMPLETED quest list.
                     topic = lastChatPartner.questLog.inProgress.Find(x => x.questName == questName);
-                    // Here isActive actually means the quest was found in the completed list. It
-                    // selects the "mark as discussed" path below.
+                    // A quest found in the completed list takes the "mark as discussed" path below.
                     if (topic == null)
                     {
                         topic = lastChatPartner.questLog.completed.Find(x => x.questName == questName);
-                        isActive = true;
+                        isCompleted = true;
                     }
 
                     if (topic == null)
@@ -990,7 +989,7 @@ public class DialogueHandler : MonoBehaviour
 
                         if (enumoUpdate == "Discussed")
                         {
-                            if (isActive) //If a completed quest has been brought up, mark it as discussed and show the post-quest divider.
+                            if (isCompleted) //If a completed quest has been brought up, mark it as discussed and show the post-quest divider.
                             {
                                 topic.questStatus = Quest.questStatuses.discussed;
                                 lastChatPartner.questLog.UpdateQuestGoal(topic, activeGoalExclamation, "");
@@ -1157,22 +1156,22 @@ public class DialogueHandler : MonoBehaviour
                 linesToSortFrom = SortLinesForGates(smallTalk.goodbyes);
                 break;
             case "Interruption":
-                foreach (Line did in smallTalk.interruptions)
+                foreach (Line line in smallTalk.interruptions)
                 {
-                    if (did.tag == "Interruption")
+                    if (line.tag == "Interruption")
                     {
-                        linesToSortFrom.Add(did);
+                        linesToSortFrom.Add(line);
                     }
                 }
                 //Separates resume lines from interruption lines.
                 linesToSortFrom = SortLinesForGates(linesToSortFrom.ToArray());
                 break;
             case "Resume":
-                foreach (Line did in smallTalk.interruptions)
+                foreach (Line line in smallTalk.interruptions)
                 {
-                    if (did.tag == "Resume")
+                    if (line.tag == "Resume")
                     {
-                        linesToSortFrom.Add(did);
+                        linesToSortFrom.Add(line);
                     }
                 }
                 //Separates resume lines from interruption lines.

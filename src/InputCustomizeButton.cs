@@ -291,13 +291,13 @@ public class InputCustomizeButton : MonoBehaviour
                 break;
         }
 
-        string noRightMeta = "<Keyboard>/rightMeta";
+        string excludedControl = "<Keyboard>/rightMeta";
 
         if (thisAction.action.actionMap.name == "UI") // i.e., includes "Navigate" action
         {
             // UI actions exclude the left mouse button, because clicking the menu must not become
             // a binding. Other maps exclude right Meta instead.
-            noRightMeta = "<Mouse>/leftButton"; // we're not allowed to use LMB bindings in this menu
+            excludedControl = "<Mouse>/leftButton"; // we're not allowed to use LMB bindings in this menu
         }
 
         for (int i = 0; i < rebindingOperations.Count; i++)
@@ -309,7 +309,7 @@ public class InputCustomizeButton : MonoBehaviour
             // the whole rebind.
             rebindingOperations[i] = refActions[i].action.PerformInteractiveRebinding(bindingIndex)
                 .WithCancelingThrough(path)
-                .WithControlsExcluding(noRightMeta)
+                .WithControlsExcluding(excludedControl)
                 .WithControlsExcluding("<Mouse>/press")
                 .WithExpectedControlType("Button") // this "verifies" the input (as far as I can tell)
                 .OnMatchWaitForAnother(0.25f)

@@ -53,10 +53,10 @@ public static class SaveSystem
         if (File.Exists(path))
         {
             using FileStream stream = new FileStream(path, FileMode.Open);
-            CharacterListData relationshipList = new BinaryFormatter { Binder = new SaveBinder() }.Deserialize(stream) as CharacterListData;
+            CharacterListData characterList = new BinaryFormatter { Binder = new SaveBinder() }.Deserialize(stream) as CharacterListData;
             stream.Close();
 
-            return relationshipList;
+            return characterList;
         }
 
         return null;
