@@ -117,10 +117,8 @@ public class DialogueHandler : MonoBehaviour
 
     public void ProvideSelfReference(bool revoke)
     {
-        // c counts every tagged object visited but is never read. On revoke the object leaves
-        // other handlers' lists; otherwise it joins them and relations are looked up.
-        int c = 0;
-
+        // On revoke the object leaves other handlers' lists; otherwise it joins them and relations
+        // are looked up.
         if (revoke)
         {
             foreach (GameObject o in GameObject.FindGameObjectsWithTag("Character"))
@@ -129,7 +127,6 @@ public class DialogueHandler : MonoBehaviour
                 {
                     o.GetComponent<DialogueHandler>().characters.Remove(this.gameObject);
                 }
-                c++;
             }
         }
         else
@@ -142,7 +139,6 @@ public class DialogueHandler : MonoBehaviour
                     target.characters.Add(this.gameObject);
                     relationshipManager.SearchForRelation(identity, target.identity);
                 }
-                c++;
             }
         }
     }

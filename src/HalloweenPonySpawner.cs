@@ -75,15 +75,13 @@ public class HalloweenPonySpawner : MonoBehaviour
             return;
         }
 
-        float adjustedTimer = timer;
-
         // Each physics step has a spawn chance that grows as time runs down: 2% above 50 s, 4%,
         // 7%, 10%, 15%, and 20% under 10 s.
-        if (adjustedTimer < 40)
+        if (timer < 40)
         {
-            if (adjustedTimer < 20)
+            if (timer < 20)
             {
-                if (adjustedTimer < 10)
+                if (timer < 10)
                 {
                     if (UnityEngine.Random.value > 0.8f)
                     {
@@ -100,7 +98,7 @@ public class HalloweenPonySpawner : MonoBehaviour
             }
             else
             {
-                if (adjustedTimer < 30)
+                if (timer < 30)
                 {
                     if (UnityEngine.Random.value > 0.9f)
                     {
@@ -118,7 +116,7 @@ public class HalloweenPonySpawner : MonoBehaviour
         }
         else
         {
-            if (adjustedTimer < 50)
+            if (timer < 50)
             {
                 if (UnityEngine.Random.value > 0.96f)
                 {

@@ -216,7 +216,6 @@ public class InputManager : MonoBehaviour
             // conflict.
             if(split[0] == "D-Pad")
             {
-                InputBinding navDPad = menuAltNav.action.bindings[15];
                 thereIsConflict = true;
             }
         }
@@ -225,7 +224,6 @@ public class InputManager : MonoBehaviour
         //Overall Conflict Check
         if(thereIsConflict)
         {
-            InputBinding navDPad = menuAltNav.action.bindings[15];
             // Relies on binding 15 of menuAltNav. A scale of 0 removes that binding's input, and 1
             // restores it. Reordering that action's bindings changes which one is scaled.
             menuAltNav.action.ApplyParameterOverride("scaleVector2:x", 0, 15);
@@ -233,7 +231,6 @@ public class InputManager : MonoBehaviour
         }
         else
         {
-            InputBinding navDPad = menuAltNav.action.bindings[15];
             menuAltNav.action.ApplyParameterOverride("scaleVector2:x", 1, 15);
             menuAltNav.action.ApplyParameterOverride("scaleVector2:y", 1, 15);
         }

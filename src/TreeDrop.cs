@@ -41,7 +41,7 @@ public class TreeDrop : MonoBehaviour
         for(int d = 0; d < dropQuantities[objectsToDrop.IndexOf(item)]; d++)
         {
             // Spawns within dropRadius of the tree plus dropOffset, parented to the tree.
-            Transform newObject = Instantiate(item, (Vector3)((Vector2)transform.position + dropOffset + Random.insideUnitCircle * dropRadius), Quaternion.identity, transform);
+            Transform newObject = Instantiate(item, (Vector2)transform.position + dropOffset + Random.insideUnitCircle * dropRadius, Quaternion.identity, transform);
 
             //For enforcing no-spawn area
             if(newObject.position.x > transform.position.x - dropDeadZone && newObject.position.x < transform.position.x + dropDeadZone || 
