@@ -58,7 +58,7 @@ public class TreeShake : MonoBehaviour
             currentRotZ += Time.deltaTime * currentSpeed;
         }
         // currentRotZ can overshoot, but the applied rotation never leaves -25 to 25 degrees.
-        transform.rotation = Quaternion.Euler(0f, 0f, Mathf.Clamp(a: currentRotZ, min: -25f, max: 25f));
+        transform.rotation = Quaternion.Euler(0f, 0f, Mathf.Clamp(value: currentRotZ, min: -25f, max: 25f));
     }
 
     public void ShakeBurst()
