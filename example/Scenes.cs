@@ -1,6 +1,6 @@
 // The game's scenes, built in code as the editor would have laid them out: each scene is a method that
 // creates the objects the scripts find (by their names, tags and paths) with the game's own components.
-// Each job's part of the main scene lives in its own Scenes.*.cs file.
+// Each feature's part of the main scene lives in its own Scenes.*.cs file.
 using System;
 using System.Collections.Generic;
 using TMPro;
@@ -64,7 +64,7 @@ public static partial class Scenes
         settings.SetParent(ui.transform.Find("Pause Menu/Pause Screen"), false);
     }
 
-    // Each job's part of the main scene (Scenes.<Job>.cs).
+    // Each feature's part of the main scene (Scenes.<Feature>.cs).
     static partial void MainSaves(GameObject player, GameObject npc, Transform ui);
     static partial void MainDialogue(GameObject player, GameObject npc);
     static partial void MainQuests(GameObject player, GameObject npc);
@@ -291,7 +291,7 @@ public static partial class Scenes
         return go;
     }
 
-    /// <summary>The other action handlers a job's scene part wires to the player's PlayerInput events.</summary>
+    /// <summary>The other action handlers a feature's scene part wires to the player's PlayerInput events.</summary>
     public static event Action<GameObject, InputAction.CallbackContext> PlayerAction;
 
     static Transform Part(string name, Transform parent) => Add<SpriteRenderer>(Obj(name, parent)).transform;

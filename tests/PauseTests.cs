@@ -12,7 +12,7 @@ public class PauseTests : GameTest
     static GeneralManager General => Find<GeneralManager>("General Manager");
     static bool Shown(string path) => Host.Find(path).activeInHierarchy;
     static float Db(string channel) { Find<MixerManager>("Mixer Manager").mixer.GetFloat(channel, out float db); return db; }
-    // Other jobs' faults are theirs: this looks only at the scripts the pause menu goes through.
+    // Only the scripts the pause menu goes through are looked at; other features have tests of their own.
     void NoPauseErrors() => Assert.DoesNotMatch(@"\[exception\].*(Pause|PMSettings|PopUp|ResetToDefaults|GeneralManager|Highlights|DropdownLink|MenuSelect|Mixer|AudioChannel|MusicToogle|Visuals)", Output.ToString());
     static float[] Speeds => new[] { "Player", "Clover" }.Select(n => Find<DialogueHandler>(n).dialogueSpeed).ToArray();
 

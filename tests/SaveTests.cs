@@ -11,7 +11,7 @@ public class SaveTests : GameTest
 {
     string RealmFolder => Path.Combine(SaveFolder, Scenes.Realm);
 
-    // Other jobs' faults are theirs: this looks only at the scripts the saves go through.
+    // Only the scripts the saves go through are looked at; other features have tests of their own.
     void NoSaveErrors() => Assert.DoesNotMatch(@"\[exception\].*(Save|CharacterList|SceneInitializer|Object(List|State)|Relationship|Realm)", Output.ToString());
 
     // One record per character in the scene: a loaded one whose UID came back is not filed twice.
@@ -64,7 +64,7 @@ public class SaveTests : GameTest
         Assert.Equal(playerUID, player.UID);
         Assert.Equal(cloverUID, clover.UID);
         Assert.Equal(InScene, Find<CharacterList>("Character List").characterList.Count);
-        // Only the A->B side is checked here: B->A on load is the relationship job's mend.
+        // Only the A->B side is checked here: DialogueTests checks B->A after a load.
         relation = Find<RelationshipManager>("Relationship Manager").GetRelationship(player, clover);
         Assert.Equal(tier, (int)relation.relationshipTier);
         Assert.Equal(meter, relation.relationshipMeter);
