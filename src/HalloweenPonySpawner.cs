@@ -282,14 +282,14 @@ public class HalloweenPonySpawner : MonoBehaviour
         int paletteID = UnityEngine.Random.Range(0, palettes.Count);
         // The three color indices are shuffled so coat, iris and mane take different palette
         // entries.
-        List<int> tempList = Enumerable.Range(0,3).ToList();
+        List<int> remainingIDs = Enumerable.Range(0,3).ToList();
         List<int> colorIDList = new List<int>();
 
         for (int i = 0; i < 3; i++)
         {
-            int randomID = UnityEngine.Random.Range(0, tempList.Count);
-            colorIDList.Add(tempList[randomID]);
-            tempList.RemoveAt(randomID);
+            int randomID = UnityEngine.Random.Range(0, remainingIDs.Count);
+            colorIDList.Add(remainingIDs[randomID]);
+            remainingIDs.RemoveAt(randomID);
         }
 
         // The upper bound of Range is excluded, so the mane style is 1 to 3 and the chest is 0 or
